@@ -12,6 +12,7 @@ using exnProject;
 using exnProjectUI;
 using exnWBS;
 using Activatar;
+using ILVSLib;
 
 namespace evveLin
 {

@@ -125,7 +125,7 @@ namespace evveLin
         }
         public void bbiImport__Project(System.Object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
-            GlobalCtrl.Ctrl.Exec(AppMdtrActions.mdtrActsProjIE, null);
+            GlobalCtrl.Ctrl.Exec(AppMdtrActions.ExecExnProjectImport, null);
         }
         public void bbiExport__Project(System.Object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
@@ -141,7 +141,7 @@ namespace evveLin
         }
         public void bbiDeleteX__Project(System.Object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
-            GlobalCtrl.Ctrl.Exec(AppMdtrActions.mdtrActsDelExtraxionProj, null);
+            GlobalCtrl.Ctrl.Exec(AppMdtrActions.DeleteAllProjects, null);
         }
         public void bbiRefresh__Project(System.Object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {

@@ -204,7 +204,7 @@ namespace evveLin
             if (MainFrm.BarItems != null)
             {
                 foreach (BarItem barItem in MainFrm.BarItems)
-                    if (String.Compare(barItem.Name, item.ToString(), true) == 0) return barItem;
+                    if (String.Compare(barItem.Name, BarMngr.ItemName(item), true) == 0) return barItem;
             }
             return null;
         }

@@ -364,7 +364,7 @@ namespace evveLin
             return true;
         }//GetSQLServerDB
 
-        public DatastoreSpec GetDatastoreSpec(string conStr)
+        public DatastoreSpec GetDatastoreSpec(string conStr = "")
         {
             DatastoreSpec dSpec = new DatastoreSpec();
             // After the switch-to-local button, only the mode is filled in and the server fields

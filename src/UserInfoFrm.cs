@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using exnLib.exnServices;
+using static exnLib.exnServices;
 using Activatar;
 using Licensing; 
 

@@ -1,0 +1,31 @@
+using System;
+using System.Windows.Forms;
+using HostServices;
+using ILVSLib;
+
+namespace evveLin
+{
+    /// <summary>The users of the store: list, new, edit, delete.</summary>
+    public class UsersFrm : ilForm
+    {
+    }
+
+    /// <summary>Chooses the program's language.</summary>
+    public class SelectLangFrm : ilForm
+    {
+        public SelectLangFrm(Guid operationId, string lang) { LangSelected = lang; }
+        public string LangSelected { get; private set; }
+    }
+
+    /// <summary>Title, version and licence state; "Activate" asks for the licence.</summary>
+    public class AboutFrm : ilForm
+    {
+        public bool ActivateProduct { get; private set; }
+    }
+
+    /// <summary>The About form of the stand-alone amp programs: the store they work on.</summary>
+    public class ampSAAboutFrm : ilForm
+    {
+        public ampSAAboutFrm(DatastoreSpec dsSpec) { }
+    }
+}

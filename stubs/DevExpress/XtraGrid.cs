@@ -1,0 +1,9 @@
+// Stand-in for DevExpress WinForms (commercial, not served), written for evveLin:
+// DevExpress.XtraGrid - a grid that edits its DataSource (for example a DataTable).
+using System.Windows.Forms;
+
+namespace DevExpress.XtraGrid
+{
+    /// <summary>A DataGridView (Mono's DataGridView fails to bind with automatic column sizing, so none is set).</summary>
+    public class GridControl : DataGridView { }
+}
