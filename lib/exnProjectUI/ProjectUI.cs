@@ -43,5 +43,7 @@ namespace exnProjectUI
         public void CloseDocPages() { throw new NotImplementedException(); }
         public void OnCloseProject() { throw new NotImplementedException(); }
         public void RefreshAll() { throw new NotImplementedException(); }
+        public void ShowPage(string name, string caption, Control content) { throw new NotImplementedException(); }
+        public void Log(string text) { throw new NotImplementedException(); }
     }
 }
