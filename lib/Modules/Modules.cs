@@ -11,18 +11,6 @@ namespace exnMsrmntsBase
     {
         public MsrmntsBaseIntfc(IProjectMediator mediator, IProjectDomainExt proj) : base(mediator, proj) { }
     }
-
-    /// <summary>The parameters of measurement drawings, kept in a store as name/value pairs.</summary>
-    public class TemplateParams
-    {
-        public static TemplateParams GetParams(Services services) { throw new NotImplementedException(); }
-        public void SaveParams(Services services) { throw new NotImplementedException(); }
-    }
-
-    public class MeasurementDrngParamsFrm : ILVSLib.ilForm
-    {
-        public MeasurementDrngParamsFrm(Guid operationId, TemplateParams prms, bool readOnly) { throw new NotImplementedException(); }
-    }
 }
 
 namespace exnMsrmntsBaseUI

@@ -5,18 +5,6 @@ using ILVSLib;
 
 namespace evveLin
 {
-    /// <summary>The users of the store: list, new, edit, delete.</summary>
-    public class UsersFrm : ilForm
-    {
-    }
-
-    /// <summary>Chooses the program's language.</summary>
-    public class SelectLangFrm : ilForm
-    {
-        public SelectLangFrm(Guid operationId, string lang) { LangSelected = lang; }
-        public string LangSelected { get; private set; }
-    }
-
     /// <summary>Title, version and licence state; "Activate" asks for the licence.</summary>
     public class AboutFrm : ilForm
     {
