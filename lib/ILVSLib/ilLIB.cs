@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -138,8 +137,8 @@ namespace ILVSLib
                 return dlg.ShowDialog(MainForm) == DialogResult.OK ? dlg.FileName : "";
         }
 
-        /// <summary>Hands the file to the desktop's viewer.</summary>
-        public static void OpenFile(string fileName) { Process.Start(fileName); }
+        /// <summary>Hands the file to the desktop's viewer (under Mono the program MONO_HELP_VIEWER names).</summary>
+        public static void OpenFile(string fileName) { Help.ShowHelp(MainForm, fileName); }
 
         public static void ClearMem()
         {

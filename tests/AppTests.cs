@@ -1,0 +1,182 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraBars;
+using DevExpress.XtraEditors;
+using HostServices;
+using ILStandardLIB;
+using ILVSLib;
+using ILVSLib.ilAppSettings;
+using Licensing;
+using Xunit;
+
+namespace evveLin.Tests
+{
+    public class AppTests
+    {
+        static string Str(string key) { return ilStandardLIB.RsrcMngr.GetStrRsrc(key); }
+
+        /// <summary>Answers the next file dialog: types fileName, then clicks button.</summary>
+        static void AnswerFileDialog(string fileName, string button)
+        {
+            UI.Answer(f => f.GetType().Name == "DialogForm", f =>
+            {
+                UI.Find<ComboBox>(f, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
+                UI.Find<Button>(f, b => b.Text.Replace("&", "") == button).PerformClick();
+            });
+        }
+
+        [Fact]
+        public void SelectLanguageSavesItForTheNextStart()
+        {
+            UI.Run(() =>
+            {
+                string seen = null;
+                UI.Answer<SelectLangFrm>(f => { UI.Find<RadioGroup>(f, "rgLanguages").EditValue = "el"; UI.Find<SimpleButton>(f, "sbOK").PerformClick(); });
+                UI.AnswerMessageBox("OK", t => seen = t);
+                UI.Click(UI.StartProgram(), "bbiSelectLanguage");
+                Assert.Equal(Str("LanguageChange"), seen);
+                Assert.Equal("en", ilLIB.LanguageTwoLetters);
+                AppSettings.Reload();
+                Assert.Equal("el", ilLIB.LanguageTwoLetters);
+            });
+        }
+
+        [Fact]
+        public void SkinColoursFormsAtOnceAndAfterRestart()
+        {
+            UI.Run(() =>
+            {
+                EvveLinRBFrm frm = UI.StartProgram();
+                ToolStripMenuItem sub = UI.Find<MenuStrip>(frm, m => true).Items.Cast<ToolStripMenuItem>().SelectMany(p => p.DropDownItems.OfType<ToolStripMenuItem>())
+                    .First(v => (v.Tag as BarItemLink)?.Item.Name == "bbiAppearance");
+                ((ToolStripMenuItem)sub.OwnerItem).ShowDropDown();
+                sub.ShowDropDown();
+                Assert.Equal(new[] { "Gray", "Dark gray", "Black", "Colorful", "Basic" }, sub.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+                sub.DropDownItems[2].PerformClick();
+                Assert.Equal(Color.FromArgb(38, 38, 38), frm.BackColor);
+                frm.Close();
+                AppSettings.Reload();
+                Assert.Equal(Color.FromArgb(38, 38, 38), UI.StartProgram().BackColor);
+            });
+        }
+
+        [Fact]
+        public void HelpAndManualOpenTheEnglishFileWhenTheLanguageHasNone()
+        {
+            UI.Run(() =>
+            {
+                string seen = Path.Combine(AppSettings.Folder, "seen"), viewer = seen + ".sh";
+                File.WriteAllText(viewer, "#!/bin/sh\necho \"$1\" >> " + seen);
+                Process.Start("chmod", "+x " + viewer).WaitForExit();
+                Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", viewer);
+                AppSettings.Lang = "el";
+                EvveLinRBFrm frm = UI.StartProgram();
+                UI.Click(frm, "bbiHelp");
+                UI.Click(frm, "bbiManual");
+                for (int i = 0; i < 50 && (!File.Exists(seen) || File.ReadAllLines(seen).Length < 2); i++) UI.Pump(100);
+                Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", null);
+                string docs = Path.Combine(ilStandardLIB.ExecutingAssemblyFolder, "Documentation", "en");
+                string[] opened = File.ReadAllLines(seen).OrderBy(s => s).ToArray();
+                Assert.Equal(new[] { Path.Combine(docs, "Help.html"), Path.Combine(docs, "Manual.html") }, opened);
+                Assert.All(opened, f => Assert.True(File.Exists(f)));
+            });
+        }
+
+        [Fact]
+        public void ExportLogCopiesLoggedErrorsAndCancelWritesNothing()
+        {
+            UI.Run(() =>
+            {
+                EvveLinRBFrm frm = UI.StartProgram();
+                string seen = null, copy = Path.Combine(AppSettings.Folder, "copy.log");
+                UI.AnswerMessageBox();
+                ilLIB.HandleExceptions(new InvalidOperationException("disk on fire"), true, true);
+                AnswerFileDialog(copy, "Cancel");
+                UI.AnswerMessageBox("OK", t => seen = t);
+                UI.Click(frm, "bbiExportExnLog");
+                Assert.False(File.Exists(copy));
+                Assert.Null(seen);
+                AnswerFileDialog(copy, "Save");
+                UI.Click(frm, "bbiExportExnLog");
+                Assert.Equal(Str("LogFileExported"), seen);
+                Assert.Contains("disk on fire", File.ReadAllText(copy));
+            });
+        }
+
+        [Fact]
+        public void MessageExceptionOfAHandlerIsShownNotLoggedAndTheProgramGoesOn()
+        {
+            UI.Run(() =>
+            {
+                UI.StartProgram();
+                string seen = null;
+                UI.AnswerMessageBox("OK", t => seen = t);
+                // ItemClick invokes handlers by reflection: their exceptions come wrapped.
+                ilLIB.HandleExceptions(new TargetInvocationException(new MessageException("Wrong name")), true, true);
+                Assert.Equal("Wrong name", seen);
+                Assert.False(File.Exists(ilLIB.LogFileName));
+            });
+        }
+
+        [Fact]
+        public void AboutShowsUnlicensedAndActivateIsRefused()
+        {
+            UI.Run(() =>
+            {
+                EvveLinRBFrm frm = UI.StartProgram();
+                LicenseController before = LicenseController.LicCtrl;
+                string[] seen = null;
+                UI.Answer<AboutFrm>(f =>
+                {
+                    seen = new[] { "lblTitle", "lblVersion", "lblInfo" }.Select(n => UI.Find<LabelControl>(f, n).Text).ToArray();
+                    UI.Find<SimpleButton>(f, "sbActivate").PerformClick();
+                });
+                UI.Click(frm, "bbiAbout");
+                Assert.Equal(new[] { "evveLin", "Version 6.2.500.21", Str("Unlicensed") }, seen);
+                Assert.NotSame(before, LicenseController.LicCtrl);
+                Assert.False(LicenseController.LicCtrl.IsLicensed);
+            });
+        }
+
+        [Fact]
+        public void AmpAboutShowsTheServerStoreWithoutActivation()
+        {
+            UI.Run(() =>
+            {
+                ampSAAboutFrm f = new ampSAAboutFrm(new DatastoreSpec { AppMode = ApplicationMode.General, ServerName = "srv", DBName = "db1" });
+                Assert.Equal(string.Format(Str("AboutStore"), "srv / db1"), UI.Find<LabelControl>(f, "lblInfo").Text);
+                Assert.Null(UI.Find<SimpleButton>(f, b => b.Name == "sbActivate"));
+            });
+        }
+
+        [Fact]
+        public void UserGroupsIsNotHandledAndRefreshesTheButtons()
+        {
+            UI.Run(() =>
+            {
+                EvveLinRBFrm frm = UI.StartProgram();
+                ilLIB.AppFlags.UserIsAdmin = false;
+                UI.Click(frm, "bbiUserGroups");
+                Assert.Equal(BarItemVisibility.Never, UI.Item(frm, "bbiUsers").Visibility);
+            });
+        }
+
+        [Fact]
+        public void TestItemShowsInDevModeAndCollectsGarbage()
+        {
+            UI.Run(() =>
+            {
+                EvveLinRBFrm frm = UI.StartProgram("DevMode=1");
+                Assert.Equal(BarItemVisibility.Always, UI.Item(frm, "bbiTest").Visibility);
+                int collections = GC.CollectionCount(GC.MaxGeneration);
+                UI.Click(frm, "bbiTest");
+                Assert.True(GC.CollectionCount(GC.MaxGeneration) > collections);
+            });
+        }
+    }
+}
