@@ -4,6 +4,9 @@ using System.Data;
 using exnLib;
 using exnMediatorLib;
 using HostServices;
+using ILVSLib;
+using ILVSLib.Notifications;
+using ExnAppServices = exnLib.exnServices.ExnAppServices;
 
 namespace exnProject
 {
@@ -29,15 +32,58 @@ namespace exnProject
     /// <summary>An open project of a store.</summary>
     public class ProjectDomain : IProjectDomainExt
     {
-        public static IProjectDomainExt GetProject(DatastoreSpec dsSpec, Guid projId) { throw new NotImplementedException(); }
-        public static void CloseAllProjects() { throw new NotImplementedException(); }
+        /// <summary>The tables that hold a project's rows (by ProjGID), Projects first.</summary>
+        public static readonly string[] Tables = { "Projects", "WBS", "MsrmntCategs", "ProjDFPs", "Measurements", "Drawings", "AMP2WBSRel", "TemplateParams" };
+
+        static readonly List<IProjectDomainExt> m_Open = new List<IProjectDomainExt>();
+
+        /// <summary>The open project projId of the store, else that project opened.</summary>
+        public static IProjectDomainExt GetProject(DatastoreSpec dsSpec, Guid projId)
+        {
+            return m_Open.Find(p => p.ProjGID == projId && p.Services.DataStores.Proj.IsSame(dsSpec)) ?? Open(dsSpec, projId, false);
+        }
+
+        public static void CloseAllProjects()
+        {
+            MainOps.MainFrmOperations?.CloseProject();
+            foreach (IProjectDomainExt p in m_Open.ToArray())
+                new CloseProjectAction(Guid.Empty, null).PerformAction(new CloseProjectActionParameters { Proj = p });
+        }
+
+        internal static void Closed(IProjectDomainExt proj) { m_Open.Remove(proj); }
+
+        /// <summary>The services of the store: the program's own when it is the current store.</summary>
+        public static Services ServicesOf(DatastoreSpec dsSpec)
+        {
+            return dsSpec.IsSame(ExnAppServices.ExnDataStores.Proj) ? ExnAppServices.InstanceServices
+                : new Services(new ExnDataStores { Proj = dsSpec, Lib = ExnAppServices.ExnDataStores.Lib });
+        }
+
+        /// <summary>Opens the project: its mediator is attached, then the program is told (NewProject or OpenProject).</summary>
+        public static IProjectDomainExt Open(DatastoreSpec dsSpec, Guid projId, bool isNew)
+        {
+            Services services = ServicesOf(dsSpec);
+            ProjectDomain proj = new ProjectDomain
+            {
+                Services = services,
+                ProjGID = projId,
+                ProjectData = services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("Projects", "Select * From Projects Where ProjGID = @p0", projId.ToString())
+            };
+            m_Open.Add(proj);
+            NotificationsManager.SendNotification(new ProjectDomainNotificationMessage(ProjectDomainNotificationCode.HandleNotification, projId, proj));
+            NotificationsManager.SendNotification(new ApplicationNotificationMessage(isNew ? ApplicationNotificationCode.NewProject : ApplicationNotificationCode.OpenProject, proj));
+            return proj;
+        }
 
         public IProjectMediator ProjMediator { get; set; }
         public IProjectUI ProjUI { get; set; }
         public DataTable ProjectData { get; private set; }
         public Guid ProjGID { get; private set; }
         public int ProjType { get { return Convert.ToInt32(ProjectData.Rows[0]["ProjType"]); } }
-        public bool EmptyWBS { get { throw new NotImplementedException(); } }
+        public bool EmptyWBS
+        {
+            get { return Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("WBS", "Select WBSGID From WBS Where ProjGID = @p0", ProjGID.ToString()).Rows.Count == 0; }
+        }
         public Services Services { get; private set; }
         public object MdtrExec(ProjMdtrActions actionId, object prms) { return ProjMediator.Exec(actionId, prms); }
     }
@@ -47,13 +93,18 @@ namespace exnProject
         public ProjectIntfc(IProjectMediator mediator, IProjectDomainExt proj) : base(mediator, proj) { }
     }
 
+    /// <summary>Closes a project: its views (unless the program refuses), then its mediator.</summary>
     public class CloseProjectAction : exnBaseAction
     {
         public CloseProjectAction(Guid operationId, object prms) { }
         public override bool PerformAction(object prms)
         {
-            if ((prms as CloseProjectActionParameters).Proj == null) return true;
-            throw new NotImplementedException();
+            IProjectDomainExt proj = (prms as CloseProjectActionParameters).Proj;
+            if (proj == null) return true;
+            if (!NotificationsManager.SendNotification(new ApplicationNotificationMessage(ApplicationNotificationCode.CloseProjectView, proj))) return false;
+            proj.ProjMediator.CloseProject();
+            ProjectDomain.Closed(proj);
+            return true;
         }
     }
 }
