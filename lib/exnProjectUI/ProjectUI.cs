@@ -40,6 +40,10 @@ namespace exnProjectUI
         {
             OpenProjectActionParameters p = prms as OpenProjectActionParameters;
             DatastoreSpec spec = p.dsSpec;
+            // A ProjSpec that is no Guid names the local store's file ("": the default one): its first project opens.
+            Guid id;
+            bool byFile = p.ProjSpec != null && !Guid.TryParse(p.ProjSpec, out id);
+            if (byFile) spec.Filename = p.ProjSpec;
             if (spec.IsSingleUser && !string.IsNullOrEmpty(spec.Filename))
             {
                 spec = new DatastoreSpec { AppMode = ApplicationMode.Single, Filename = spec.Filename };
@@ -48,10 +52,9 @@ namespace exnProjectUI
             }
             DataTable projects = ProjectDomain.ServicesOf(spec).ProjectsHostServices.Datastore.CreateAndLoadDatatable("Projects",
                 "Select * From Projects Order By ProjTitle");
-            Guid id;
             if (!Guid.TryParse(p.ProjSpec, out id))
             {
-                DataRow[] rows = p.SelectProject ? ProjectFrm.SelectProjects("bbiOpenProject", projects, false) : projects.Select();
+                DataRow[] rows = p.SelectProject && !byFile ? ProjectFrm.SelectProjects("bbiOpenProject", projects, false) : projects.Select();
                 if (rows.Length == 0) return false;
                 id = new Guid(rows[0]["ProjGID"].ToString());
             }
@@ -243,6 +246,7 @@ namespace exnProjectUI
         {
             ProjectDomainNotificationMessage msg = message as ProjectDomainNotificationMessage;
             if (msg != null && msg.Code == ProjectDomainNotificationCode.RefreshAll && msg.ProjGID == m_Proj.ProjGID) RefreshAll();
+            if (msg != null && msg.Code == ProjectDomainNotificationCode.NothingToDo && msg.ProjGID == m_Proj.ProjGID) ilLIB.MsgBoxRsrc("NothingToDo");
             return true;
         }
     }
