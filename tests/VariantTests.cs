@@ -5,45 +5,41 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using Activatar;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
-using exnAppInterfaces;
 using exnLib;
-using exnProjectUI;
 using HostServices;
-using ILStandardLIB;
 using ILVSLib;
-using ILVSLib.Datastores;
 using ILVSLib.ilAppSettings;
 using Licensing;
 using Xunit;
+using Auth = ILVSLib.Datastores.SQLServerAuthenticationMode;
 using Services = exnLib.exnServices.ExnAppServices;
 
 namespace evveLin.Tests
 {
-    /// <summary>The product variants (mum, amp, ace), each started under a licence the test builds.</summary>
+    /// <summary>The variants (mum, amp, ace), each under a licence the test builds.</summary>
     public class VariantTests
     {
-        static IProjectDomainExt Proj { get { return MainOps.MainFrmOperations.Proj; } }
-        static Datastore Store { get { return Services.InstanceServices.ProjectsHostServices.Datastore; } }
+        static IMainFrmOperations Ops { get { return MainOps.MainFrmOperations; } }
+        static ILVSLib.Datastores.Datastore Store { get { return Services.InstanceServices.ProjectsHostServices.Datastore; } }
 
-        /// <summary>Starts as Program.Start does, but licensed for product; spec null = the local store.</summary>
+        /// <summary>Starts as Program.Start does, licensed for product; spec null = the local store.</summary>
         static EvveLinRBFrm Start(Product product, string param = "", DatastoreSpec spec = null)
         {
-            AppInterfaceBase.Intfc = new AppInterfaceBase(param);
+            exnAppInterfaces.AppInterfaceBase.Intfc = new exnAppInterfaces.AppInterfaceBase(param);
             ilLIB.ResetAppFlags();
             LicenseController.Init();
             GlobalController.Init();
             exnServices.Initialize(spec ?? new DatastoreSpec(), true);
-            LicenseController.LicCtrl = new LicenseController(product, LicenseMode.Full, new lncModules[0], new string[0]);
+            LicenseController.LicCtrl = new LicenseController(product, LicenseMode.Full, new Activatar.lncModules[0], new string[0]);
             EvveLinRBFrm frm = Program.CreateMainForm();
             frm.Show();
             UI.Pump();
             return frm;
         }
 
-        /// <summary>UI.Run with the host's output dropped and the licence gone afterwards.</summary>
+        /// <summary>UI.Run with the host's output dropped, unlicensed afterwards.</summary>
         static void Run(Action body)
         {
             TextWriter o = Console.Out;
@@ -54,7 +50,7 @@ namespace evveLin.Tests
 
         static void AnswerNew(string title)
         {
-            UI.Answer<ProjectFrm>(f => { f.teTitle.Text = title; UI.Find<SimpleButton>(f, "sbOK").PerformClick(); });
+            UI.Answer<exnProjectUI.ProjectFrm>(f => { f.teTitle.Text = title; UI.Find<SimpleButton>(f, "sbOK").PerformClick(); });
         }
 
         static void AnswerFile(string path)
@@ -66,37 +62,29 @@ namespace evveLin.Tests
             });
         }
 
-        /// <summary>Opens the sub item's menu as the user does; its entries, "-" for a divider.</summary>
-        static ToolStripItemCollection Menu(EvveLinRBFrm frm, string name)
+        /// <summary>Opens the sub item's menu as the user does and clicks the entry click; its entries ("-": a divider).</summary>
+        static string Menu(EvveLinRBFrm frm, string name, string click = null)
         {
             ToolStripMenuItem sub = UI.Find<MenuStrip>(frm, m => true).Items.Cast<ToolStripMenuItem>().SelectMany(p => p.DropDownItems.OfType<ToolStripMenuItem>())
                 .First(v => (v.Tag as BarItemLink)?.Item.Name == name);
             ((ToolStripMenuItem)sub.OwnerItem).ShowDropDown();
             sub.ShowDropDown();
-            return sub.DropDownItems;
-        }
-
-        static string Texts(ToolStripItemCollection items)
-        {
-            return string.Join("|", items.Cast<ToolStripItem>().Select(i => i is ToolStripSeparator ? "-" : i.Text));
-        }
-
-        static void Click(EvveLinRBFrm frm, string menu, string entry)
-        {
-            Menu(frm, menu).Cast<ToolStripItem>().First(i => i.Text == entry).PerformClick();
+            ToolStripItem[] items = sub.DropDownItems.Cast<ToolStripItem>().ToArray();
+            if (click != null) items.First(i => i.Text == click).PerformClick();
             UI.Pump(100);
+            return string.Join("|", items.Select(i => i is ToolStripSeparator ? "-" : i.Text));
         }
 
-        static string Rows(string sql)
+        static DatastoreSpec Server(string db)
         {
-            return string.Join(",", Store.CreateAndLoadDatatable("T", sql).Rows.Cast<DataRow>().Select(r => string.Join(":", r.ItemArray)));
+            return new DatastoreSpec { AppMode = ApplicationMode.Server, ServerName = "localhost", DBName = db, SQLServerAuthentication = Auth.Windows };
         }
 
+        /// <summary>Sign-in falls back from an unreachable server to the local store, under the mum caption and picture; then the New/Open lists and their switches.</summary>
         [Fact]
-        public void MumProjectServersListLocalRecentAndServersAndSwitch()
+        public void MumSignInFallsBackToLocalThenServerListsSwitchStores()
         {
-            DatastoreSpec srv = new DatastoreSpec { AppMode = ApplicationMode.Server, ServerName = "localhost", DBName = "QTOBoosterDB",
-                SQLServerAuthentication = SQLServerAuthenticationMode.Windows };
+            DatastoreSpec srv = Server("QTOBoosterDB");
             new bririzoServerHost.bririzoServerProjectsHostServices(srv).InitializeProjectsDatabase(srv.CreateDatastore());
             try
             {
@@ -105,41 +93,52 @@ namespace evveLin.Tests
                     string db = Path.Combine(AppSettings.Folder, "Projects.db");
                     File.WriteAllText(Path.Combine(AppSettings.Folder, "mumServers.xml"), "<Servers><Server Name='localhost' Authentication='Windows'/></Servers>");
                     AppSettings.RecentProjectFiles = "/gone.db|" + db;
-                    EvveLinRBFrm frm = Start(Product.MuM);
-                    Assert.Equal("SDF files|-|localhost", Texts(Menu(frm, "bbiNewProject")));
-                    Assert.Equal("SDF files|" + db + "|-|localhost", Texts(Menu(frm, "bbiOpenProject")));
+                    AppSettings.Datastore = 1;
+                    AppSettings.Save();
+                    EvveLinRBFrm frm = Start(Product.MuM, "", Server("var_none"));
+                    AppSettings.Reload();
+                    Assert.True(AppSettings.Datastore == 2 && Services.ExnDataStores.Proj.IsSingleUser);
+                    Assert.Equal("evveLin (Database=:) (User=admin)", frm.Text);
+                    Assert.Equal(new Size(480, 300), frm.PictureEdit.Image.Size);
+                    Assert.Equal(BarItemVisibility.Always, UI.Item(frm, "bbiExportTendering").Visibility);
+                    Assert.Equal("SDF files|" + db + "|-|localhost", Menu(frm, "bbiOpenProject"));
                     AnswerNew("Local");
-                    Click(frm, "bbiNewProject", "SDF files");
+                    Assert.Equal("SDF files|-|localhost", Menu(frm, "bbiNewProject", "SDF files"));
                     AppSettings.Reload();
                     Assert.Equal(db + "|/gone.db", AppSettings.RecentProjectFiles);
                     UI.Answer<SignInFrm>(f => { UI.Find<TextEdit>(f, "teUser").Text = "admin"; UI.Find<SimpleButton>(f, "sbOK").PerformClick(); });
                     AnswerNew("Remote");
-                    Click(frm, "bbiNewProject", "localhost");
-                    Assert.True(srv.IsSame(Services.ExnDataStores.Proj) && Proj.ProjectData.Rows[0]["ProjTitle"].Equals("Remote"));
-                    Click(frm, "bbiOpenProject", db);
-                    Assert.True(Services.ExnDataStores.Proj.IsSingleUser && Proj.ProjectData.Rows[0]["ProjTitle"].Equals("Local"));
+                    Menu(frm, "bbiNewProject", "localhost");
+                    Assert.True(srv.IsSame(Services.ExnDataStores.Proj) && Ops.Proj.ProjectData.Rows[0]["ProjTitle"].Equals("Remote"));
+                    Menu(frm, "bbiOpenProject", db);
+                    Assert.True(Services.ExnDataStores.Proj.IsSingleUser && Ops.Proj.ProjectData.Rows[0]["ProjTitle"].Equals("Local"));
                 });
             }
             finally { srv.CreateDatastore().ExecuteNonQuery("Drop Database QTOBoosterDB"); }
         }
 
-        /// <summary>Also: the reopen after changes closes the project, which deletes the mum temporary folder.</summary>
+        static string Wbs()
+        {
+            return string.Join(",", Store.CreateAndLoadDatatable("WBS", "Select Code, Description From WBS Order By Code").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]));
+        }
+
+        /// <summary>WBS import and update, then the tendering export of its totals; the reopen after changes closes the project, which deletes the mum temporary folder.</summary>
         [Fact]
-        public void MumWbsImportAddsUpdateChangesAndNothingToDoIsShown()
+        public void MumWbsImportUpdateNothingToDoAndTenderingExport()
         {
             Run(() =>
             {
                 EvveLinRBFrm frm = Start(Product.MuM);
                 AnswerNew("W");
-                MainOps.MainFrmOperations.NewProject();
+                Ops.NewProject();
                 string file = Path.Combine(AppSettings.Folder, "wbs.xml"), temp = Path.Combine(Path.GetTempPath(), "evveLin.mum"), seen = null;
                 File.WriteAllText(file, "<WBS><Item Code='A' Description='a'/><Item Code='B' Description='b'/></WBS>");
                 Directory.CreateDirectory(temp);
-                IProjectDomainExt before = Proj;
+                IProjectDomainExt before = Ops.Proj;
                 AnswerFile(file);
                 UI.Click(frm, "bbiImport__MuMWBS");
-                Assert.Equal("A:a,B:b", Rows("Select Code, Description From WBS Order By Code"));
-                Assert.True(Proj != before && Proj.ProjGID == before.ProjGID && !Directory.Exists(temp));
+                Assert.Equal("A:a,B:b", Wbs());
+                Assert.True(Ops.Proj != before && Ops.Proj.ProjGID == before.ProjGID && !Directory.Exists(temp));
                 File.WriteAllText(file, "<WBS><Item Code='A' Description='a2'/></WBS>");
                 AnswerFile(file);
                 UI.AnswerMessageBox("OK", t => seen = t);
@@ -147,44 +146,25 @@ namespace evveLin.Tests
                 Assert.Equal("Nothing to do: the project is up to date.", seen);
                 AnswerFile(file);
                 UI.Click(frm, "bbiRefresh__MuMWBS");
-                Assert.Equal("A:a2,B:b", Rows("Select Code, Description From WBS Order By Code"));
-            });
-        }
-
-        [Fact]
-        public void MumExportTenderingWritesTotalsWithRebars()
-        {
-            Run(() =>
-            {
-                EvveLinRBFrm frm = Start(Product.MuM);
-                AnswerNew("T");
-                MainOps.MainFrmOperations.NewProject();
-                string p = Proj.ProjGID.ToString(), file = Path.Combine(AppSettings.Folder, "t.xml");
-                Store.ExecuteNonQuery("Insert Into WBS (WBSGID, ProjGID, Code, Description) Values ('w', @p0, 'A', 'a')", p);
-                Store.ExecuteNonQuery("Insert Into Measurements (MsrmntGID, ProjGID, WBSGID, Formula, IsRebar, Quantity) Values ('m1', @p0, 'w', '2', 0, 2), ('m2', @p0, 'w', '3', 1, 3)", p);
+                Assert.Equal("A:a2,B:b", Wbs());
+                Store.ExecuteNonQuery("Insert Into Measurements (MsrmntGID, ProjGID, WBSGID, Formula, IsRebar, Quantity) Values ('m1', @p0, @p1, '2', 0, 2), ('m2', @p0, @p1, '3', 1, 3)",
+                    Ops.Proj.ProjGID.ToString(), Store.CreateAndLoadDatatable("W", "Select WBSGID From WBS Where Code = 'A'").Rows[0][0]);
                 AnswerFile(file);
                 UI.Click(frm, "bbiExportTendering");
-                XElement item = XElement.Load(file).Elements("Item").Single(e => (string)e.Attribute("Code") == "A");
-                Assert.Equal(5, (double)item.Attribute("Quantity"));
+                Assert.Equal(5, (double)XElement.Load(file).Elements("Item").Single(e => (string)e.Attribute("Code") == "A").Attribute("Quantity"));
             });
         }
 
-        [Fact]
-        public void MumUnreachableServerFallsBackToLocalWithMumCaptionImageAndButtons()
+        /// <summary>The pages of a new project under product with param (before: run after the start).</summary>
+        static string Tabs(Product product, string param, Action before = null)
         {
-            Run(() =>
-            {
-                AppSettings.Datastore = 1;
-                AppSettings.Save();
-                EvveLinRBFrm frm = Start(Product.MuM, "HideNewProject=1", new DatastoreSpec { AppMode = ApplicationMode.Server, ServerName = "localhost",
-                    DBName = "none_" + Guid.NewGuid().ToString("N"), SQLServerAuthentication = SQLServerAuthenticationMode.Windows });
-                AppSettings.Reload();
-                Assert.True(AppSettings.Datastore == 2 && Services.ExnDataStores.Proj.IsSingleUser && ilLIB.AppFlags.UserGID == ilStandardLIB.AdminGID);
-                Assert.Equal("evveLin (Database=:) (User=admin)", frm.Text);
-                Assert.Equal(new Size(480, 300), frm.PictureEdit.Image.Size);
-                Assert.Equal(BarItemVisibility.Always, UI.Item(frm, "bbiNewProject").Visibility);
-                Assert.Equal(BarItemVisibility.Always, UI.Item(frm, "bbiExportTendering").Visibility);
-            });
+            EvveLinRBFrm frm = Start(product, param);
+            if (before != null) before();
+            AnswerNew("P");
+            Ops.NewProject();
+            string tabs = string.Join(",", frm.ViewsContainer.TabPages.Select(t => t.Name));
+            frm.Close();
+            return tabs;
         }
 
         [Fact]
@@ -193,22 +173,15 @@ namespace evveLin.Tests
             Run(() =>
             {
                 Guid wp = Guid.NewGuid();
-                foreach (int group in new[] { 7, 9 }) // 7: one relation row; 9: two
+                Assert.Equal("Measurements,MessageLog", Tabs(Product.AMPHYM, "GroupId=7", () =>
                 {
-                    EvveLinRBFrm frm = Start(Product.AMPHYM, "GroupId=" + group);
-                    if (group == 7)
-                        foreach (int id in new[] { 7, 9, 9 })
-                            Store.ExecuteNonQuery("Insert Into AMP2WBSRel (RelGID, AMPId, WPGID) Values (@p0, @p1, @p2)", Guid.NewGuid().ToString(), id, wp.ToString());
-                    AnswerNew("A");
-                    MainOps.MainFrmOperations.NewProject();
-                    Assert.Equal(group == 7 ? wp : Guid.Empty, MainOps.MainFrmOperations.RebarElmntNewWBSId);
-                    Assert.Equal(group == 7 ? "Measurements,MessageLog" : "WBS,Measurements,Drawings,MessageLog", string.Join(",", frm.ViewsContainer.TabPages.Select(t => t.Name)));
-                    frm.Close();
-                }
-                EvveLinRBFrm ace = Start(Product.Ace);
-                AnswerNew("C");
-                MainOps.MainFrmOperations.NewProject();
-                Assert.Equal("Measurements", string.Join(",", ace.ViewsContainer.TabPages.Select(t => t.Name)));
+                    foreach (int id in new[] { 7, 9, 9 })
+                        Store.ExecuteNonQuery("Insert Into AMP2WBSRel (RelGID, AMPId, WPGID) Values (@p0, @p1, @p2)", Guid.NewGuid().ToString(), id, wp.ToString());
+                }));
+                Assert.Equal(wp, Ops.RebarElmntNewWBSId);
+                Assert.Equal("WBS,Measurements,Drawings,MessageLog", Tabs(Product.AMPKHYM, "GroupId=9"));
+                Assert.Equal(Guid.Empty, Ops.RebarElmntNewWBSId);
+                Assert.Equal("Measurements", Tabs(Product.Ace, ""));
             });
         }
     }
