@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
@@ -60,6 +61,10 @@ namespace exnLib
         {
             m_Grid.EndEdit();
             BindingContext[Table].EndCurrentEdit();
+            // The grid's new-row placeholder is committed too: a row holding only its given values is dropped.
+            foreach (DataRow r in Table.Select("", "", DataViewRowState.Added))
+                if (Table.Columns.Cast<DataColumn>().All(c => Table.Columns.IndexOf(c) == 0 || Defaults.ContainsKey(c.ColumnName) || r.IsNull(c)))
+                    r.Delete();
             m_Datastore.SaveDatatable(Table, m_Table);
             Table.AcceptChanges();
         }
