@@ -10,7 +10,7 @@ fi
 if ! pgrep -x mariadbd >/dev/null && ! pgrep -x mysqld >/dev/null; then
   mkdir -p /run/mysqld && chown mysql:mysql /run/mysqld
   (mysqld_safe >/dev/null 2>&1 &)
-  for i in $(seq 1 30); do [ -S /run/mysqld/mysqld.sock ] && break; sleep 1; done
+  for i in $(seq 1 30); do mysqladmin --silent ping >/dev/null 2>&1 && break; sleep 1; done
 fi
 dotnet build tests/evveLin.Tests.csproj -nologo -v q
 export MONO_IOMAP=all

@@ -54,8 +54,12 @@ namespace evveLin
         {
             DataTable dt = ExnAppServices.InstanceServices.ProjectsHostServices.Datastore.CreateAndLoadDatatable("User",
                 "Select * From alcAMUsers Where UserId = @p0", teUser.Text.Trim());
+            // A message, not an exception: Mono lets an exception from the Enter key (AcceptButton) leave the dialog's loop.
             if (dt.Rows.Count != 1 || dt.Rows[0]["Password"].ToString() != ilLIB.EncryptPassword(tePassword.Text.Trim()))
-                ilLIB.MessageExceptionRsrc("WrongUserOrPassword");
+            {
+                ilLIB.MsgBoxRsrc("WrongUserOrPassword", true);
+                return;
+            }
             SetUser(dt.Rows[0]["UserGID"].ToString());
             DialogResult = DialogResult.OK;
         }

@@ -53,10 +53,15 @@ namespace ILVSLib.Datastores
             return dt;
         }
 
+        /// <summary>False also when the server cannot be reached or refuses the login.</summary>
         public override bool DBExists(string dbName)
         {
             if (string.IsNullOrEmpty(dbName)) return false;
-            return Query(null, "Select SCHEMA_NAME From information_schema.SCHEMATA Where SCHEMA_NAME = @p0", dbName).Rows.Count > 0;
+            try
+            {
+                return Query(null, "Select SCHEMA_NAME From information_schema.SCHEMATA Where SCHEMA_NAME = @p0", dbName).Rows.Count > 0;
+            }
+            catch (MySqlException) { return false; }
         }
 
         public override List<string> GetDatabases(string sql)
