@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid;
@@ -19,6 +18,7 @@ namespace exnLib
         readonly object[] m_Args;
         readonly GridControl m_Grid = new GridControl { Dock = DockStyle.Fill, Name = "grid" };
         readonly SimpleButton m_Save = new SimpleButton { Dock = DockStyle.Bottom, Name = "sbSave" };
+        readonly SimpleButton m_Add = new SimpleButton { Dock = DockStyle.Bottom, Name = "sbAdd" };
 
         /// <summary>Edits the rows of table that sql (values @p0, @p1...) selects.</summary>
         public TablePage(Datastore ds, string table, string sql, params object[] args)
@@ -31,7 +31,12 @@ namespace exnLib
             Dock = DockStyle.Fill;
             m_Save.Text = ILStandardLIB.ilStandardLIB.RsrcMngr.GetStrRsrc("Save");
             m_Save.Click += (s, e) => Save();
+            // Mono's grid loses what is typed into its new-row line, so rows are added by a button.
+            m_Grid.AllowUserToAddRows = false;
+            m_Add.Text = ILStandardLIB.ilStandardLIB.RsrcMngr.GetStrRsrc("Add");
+            m_Add.Click += (s, e) => Table.Rows.Add(Table.NewRow());
             Controls.Add(m_Grid);
+            Controls.Add(m_Add);
             Controls.Add(m_Save);
             Reload();
         }
@@ -61,10 +66,6 @@ namespace exnLib
         {
             m_Grid.EndEdit();
             BindingContext[Table].EndCurrentEdit();
-            // The grid's new-row placeholder is committed too: a row holding only its given values is dropped.
-            foreach (DataRow r in Table.Select("", "", DataViewRowState.Added))
-                if (Table.Columns.Cast<DataColumn>().All(c => Table.Columns.IndexOf(c) == 0 || Defaults.ContainsKey(c.ColumnName) || r.IsNull(c)))
-                    r.Delete();
             m_Datastore.SaveDatatable(Table, m_Table);
             Table.AcceptChanges();
         }

@@ -77,7 +77,7 @@ namespace exnLibrary
             TablePage page = new TablePage(ExnAppServices.Lib.LibDatastore, m_Table, "Select * From " + m_Table);
             if (m_Key != null)
                 page.Table.TableNewRow += (s, e) => e.Row[m_Key] = Lib.NextId(page.Table, m_Key);
-            using (LibDlg dlg = new LibDlg(m_Table, page, false, page.Grid))
+            using (LibDlg dlg = new LibDlg(m_Table, page, false))
                 dlg.ShowDialog();
             Lib.Refresh();
         }
