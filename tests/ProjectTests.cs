@@ -43,14 +43,14 @@ namespace evveLin.Tests
             });
         }
 
-        static Guid New(EvveLinRBFrm frm, string title, string code = "C")
+        internal static Guid New(EvveLinRBFrm frm, string title, string code = "C")
         {
             Answer(title, code);
             UI.Click(frm, "bbiNewProject");
             return Proj.ProjGID;
         }
 
-        static void AnswerFile(string path)
+        internal static void AnswerFile(string path)
         {
             UI.Answer(f => f.GetType().Name == "DialogForm", f =>
             {

@@ -174,6 +174,7 @@ namespace exnProjectUI
                 page = new TablePage(m_Proj.Services.ProjectsHostServices.Datastore, table,
                     "Select " + m_Columns.First(c => c[0] == table)[1] + " From " + table + " Where ProjGID = @p0", m_Proj.ProjGID.ToString());
                 page.Defaults["ProjGID"] = m_Proj.ProjGID.ToString();
+                if (table == "Measurements") page.Defaults["IsRebar"] = 0;
                 page.Grid.DataBindingComplete += (s, e) =>
                 {
                     foreach (DataGridViewColumn c in page.Grid.Columns) c.Visible = c.Index > 1;

@@ -105,14 +105,14 @@ namespace ILVSLib.Datastores
                         cmd.ExecuteNonQuery();
         }
 
-        /// <summary>Writes the table's added, changed and deleted rows back to table (which needs a primary key).</summary>
+        /// <summary>Writes the table's added, changed and deleted rows back to table (which needs a primary key); columns it lacks are left out.</summary>
         public void SaveDatatable(DataTable dt, string table)
         {
             using (DbConnection con = OpenConnection())
             using (DbDataAdapter da = Factory.CreateDataAdapter())
             using (DbCommandBuilder cb = Factory.CreateCommandBuilder())
             {
-                da.SelectCommand = Command(con, "Select * From " + table, new object[0]);
+                da.SelectCommand = Command(con, "Select " + string.Join(", ", dt.Columns.Cast<DataColumn>().Select(c => c.ColumnName)) + " From " + table, new object[0]);
                 cb.DataAdapter = da;
                 da.InsertCommand = cb.GetInsertCommand();
                 da.UpdateCommand = cb.GetUpdateCommand();
