@@ -43,8 +43,8 @@ namespace evveLin.Tests
                 UI.Click(frm, "bbiProjectMeasurementParameters");
                 Enter(frm, "ProjDFPs", new object[] { "H", 3 }, new object[] { "W", 2.5 });
                 DataTable wbs = Enter(frm, "WBS", new object[] { "A1", "Walls, east" }, new object[] { "B2", "Slab" }).Table;
-                TablePage m = Enter(frm, "Measurements", new object[] { wbs.Rows[0][0], "Wall", "H*W*2" },
-                    new object[] { wbs.Rows[0][0], "Bars", "H*4", 1 }, new object[] { wbs.Rows[1][0], "Bad", "H*X" });
+                TablePage m = Enter(frm, "Measurements", new object[] { "A1", "Wall", "H*W*2" },
+                    new object[] { "A1", "Bars", "H*4", 1 }, new object[] { wbs.Rows[1][0], "Bad", "H*X" });
                 Func<string, object> q = d => m.Table.Select("Description = '" + d + "'")[0]["Quantity"];
                 UI.Click(frm, "bbiCalculate");
                 Assert.Equal(new object[] { 15.0, DBNull.Value, DBNull.Value }, new[] { q("Wall"), q("Bars"), q("Bad") });

@@ -164,6 +164,11 @@ namespace exnProjectUI
             return ui;
         }
 
+        DataTable WBSCodes()
+        {
+            return m_Proj.Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("WBS", "Select WBSGID, Code From WBS Where ProjGID = @p0", m_Proj.ProjGID.ToString());
+        }
+
         /// <summary>Shows the page of the project's rows of table.</summary>
         public TablePage ShowTable(string table)
         {
@@ -174,7 +179,33 @@ namespace exnProjectUI
                 page = new TablePage(m_Proj.Services.ProjectsHostServices.Datastore, table,
                     "Select " + m_Columns.First(c => c[0] == table)[1] + " From " + table + " Where ProjGID = @p0", m_Proj.ProjGID.ToString());
                 page.Defaults["ProjGID"] = m_Proj.ProjGID.ToString();
-                if (table == "Measurements") page.Defaults["IsRebar"] = 0;
+                if (table == "Measurements")
+                {
+                    page.Defaults["IsRebar"] = 0;
+                    // The WBS item is shown and typed as its code; the codes are read again with the rows.
+                    DataTable codes = WBSCodes();
+                    void ToWBSGID(object s, DataColumnChangeEventArgs e)
+                    {
+                        if (e.Column.ColumnName != "WBSGID") return;
+                        codes = WBSCodes();
+                        object gid = codes.Rows.Cast<DataRow>().Where(r => r["Code"].Equals(e.ProposedValue)).Select(r => r["WBSGID"]).FirstOrDefault();
+                        if (gid != null) e.ProposedValue = gid;
+                    }
+                    page.Table.ColumnChanging += ToWBSGID;
+                    page.Grid.DataBindingComplete += (s, e) =>
+                    {
+                        codes = WBSCodes();
+                        page.Grid.Columns["WBSGID"].HeaderText = "WBS";
+                        page.Table.ColumnChanging -= ToWBSGID;
+                        page.Table.ColumnChanging += ToWBSGID;
+                    };
+                    page.Grid.CellFormatting += (s, e) =>
+                    {
+                        if (page.Grid.Columns[e.ColumnIndex].Name != "WBSGID" || e.Value == null || e.Value == DBNull.Value) return;
+                        e.Value = codes.Rows.Cast<DataRow>().Where(r => r["WBSGID"].Equals(e.Value)).Select(r => r["Code"]).FirstOrDefault();
+                        e.FormattingApplied = true;
+                    };
+                }
                 page.Grid.DataBindingComplete += (s, e) =>
                 {
                     foreach (DataGridViewColumn c in page.Grid.Columns) c.Visible = c.Index > 1;
