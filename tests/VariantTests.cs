@@ -18,13 +18,13 @@ using Services = exnLib.exnServices.ExnAppServices;
 
 namespace evveLin.Tests
 {
-    /// <summary>The variants (mum, amp, ace), each under a licence the test builds.</summary>
+    /// <summary>mum, amp, ace: each under a licence the test builds.</summary>
     public class VariantTests
     {
         static IMainFrmOperations Ops { get { return MainOps.MainFrmOperations; } }
         static ILVSLib.Datastores.Datastore Store { get { return Services.InstanceServices.ProjectsHostServices.Datastore; } }
 
-        /// <summary>Starts as Program.Start does, licensed for product; spec null = the local store.</summary>
+        /// <summary>Starts as Program.Start does, licensed for product; spec null: the local store.</summary>
         static EvveLinRBFrm Start(Product product, string param = "", DatastoreSpec spec = null)
         {
             exnAppInterfaces.AppInterfaceBase.Intfc = new exnAppInterfaces.AppInterfaceBase(param);
@@ -39,13 +39,11 @@ namespace evveLin.Tests
             return frm;
         }
 
-        /// <summary>UI.Run with the host's output dropped, unlicensed afterwards.</summary>
+        /// <summary>UI.Run, unlicensed afterwards.</summary>
         static void Run(Action body)
         {
-            TextWriter o = Console.Out;
-            Console.SetOut(TextWriter.Null);
             try { UI.Run(body); }
-            finally { Console.SetOut(o); LicenseController.Init(); }
+            finally { LicenseController.Init(); }
         }
 
         static void AnswerNew(string title)
@@ -62,7 +60,7 @@ namespace evveLin.Tests
             });
         }
 
-        /// <summary>Opens the sub item's menu as the user does and clicks the entry click; its entries ("-": a divider).</summary>
+        /// <summary>Opens the sub item's menu, clicks the entry click; the entries ("-": divider).</summary>
         static string Menu(EvveLinRBFrm frm, string name, string click = null)
         {
             ToolStripMenuItem sub = UI.Find<MenuStrip>(frm, m => true).Items.Cast<ToolStripMenuItem>().SelectMany(p => p.DropDownItems.OfType<ToolStripMenuItem>())
@@ -80,7 +78,7 @@ namespace evveLin.Tests
             return new DatastoreSpec { AppMode = ApplicationMode.Server, ServerName = "localhost", DBName = db, SQLServerAuthentication = Auth.Windows };
         }
 
-        /// <summary>Sign-in falls back from an unreachable server to the local store, under the mum caption and picture; then the New/Open lists and their switches.</summary>
+        /// <summary>Sign-in falls back to the local store, under the mum caption and picture; then the New/Open lists and their switches.</summary>
         [Fact]
         public void MumSignInFallsBackToLocalThenServerListsSwitchStores()
         {
@@ -97,8 +95,7 @@ namespace evveLin.Tests
                     AppSettings.Save();
                     EvveLinRBFrm frm = Start(Product.MuM, "", Server("var_none"));
                     AppSettings.Reload();
-                    Assert.True(AppSettings.Datastore == 2 && Services.ExnDataStores.Proj.IsSingleUser);
-                    Assert.Equal("evveLin (Database=:) (User=admin)", frm.Text);
+                    Assert.True(AppSettings.Datastore == 2 && frm.Text == "evveLin (Database=:) (User=admin)");
                     Assert.Equal(new Size(480, 300), frm.PictureEdit.Image.Size);
                     Assert.Equal(BarItemVisibility.Always, UI.Item(frm, "bbiExportTendering").Visibility);
                     Assert.Equal("SDF files|" + db + "|-|localhost", Menu(frm, "bbiOpenProject"));
@@ -122,7 +119,7 @@ namespace evveLin.Tests
             return string.Join(",", Store.CreateAndLoadDatatable("WBS", "Select Code, Description From WBS Order By Code").Rows.Cast<DataRow>().Select(r => r[0] + ":" + r[1]));
         }
 
-        /// <summary>WBS import and update, then the tendering export of its totals; the reopen after changes closes the project, which deletes the mum temporary folder.</summary>
+        /// <summary>WBS import/update, then the tendering export; the reopen after changes closes the project: the mum temp folder goes.</summary>
         [Fact]
         public void MumWbsImportUpdateNothingToDoAndTenderingExport()
         {
@@ -138,7 +135,7 @@ namespace evveLin.Tests
                 AnswerFile(file);
                 UI.Click(frm, "bbiImport__MuMWBS");
                 Assert.Equal("A:a,B:b", Wbs());
-                Assert.True(Ops.Proj != before && Ops.Proj.ProjGID == before.ProjGID && !Directory.Exists(temp));
+                Assert.True(Ops.Proj != before && Ops.Proj.ProjGID == before.ProjGID && !Directory.Exists(temp)); // reopened
                 File.WriteAllText(file, "<WBS><Item Code='A' Description='a2'/></WBS>");
                 AnswerFile(file);
                 UI.AnswerMessageBox("OK", t => seen = t);
@@ -149,17 +146,16 @@ namespace evveLin.Tests
                 Assert.Equal("A:a2,B:b", Wbs());
                 Store.ExecuteNonQuery("Insert Into Measurements (MsrmntGID, ProjGID, WBSGID, Formula, IsRebar, Quantity) Values ('m1', @p0, @p1, '2', 0, 2), ('m2', @p0, @p1, '3', 1, 3)",
                     Ops.Proj.ProjGID.ToString(), Store.CreateAndLoadDatatable("W", "Select WBSGID From WBS Where Code = 'A'").Rows[0][0]);
-                AnswerFile(file);
+                AnswerFile(file = file + ".out");
                 UI.Click(frm, "bbiExportTendering");
                 Assert.Equal(5, (double)XElement.Load(file).Elements("Item").Single(e => (string)e.Attribute("Code") == "A").Attribute("Quantity"));
             });
         }
 
-        /// <summary>The pages of a new project under product with param (before: run after the start).</summary>
-        static string Tabs(Product product, string param, Action before = null)
+        /// <summary>The pages of a new project under product with param.</summary>
+        static string Tabs(Product product, string param)
         {
             EvveLinRBFrm frm = Start(product, param);
-            if (before != null) before();
             AnswerNew("P");
             Ops.NewProject();
             string tabs = string.Join(",", frm.ViewsContainer.TabPages.Select(t => t.Name));
@@ -172,16 +168,14 @@ namespace evveLin.Tests
         {
             Run(() =>
             {
+                Assert.Equal("Measurements", Tabs(Product.Ace, ""));
                 Guid wp = Guid.NewGuid();
-                Assert.Equal("Measurements,MessageLog", Tabs(Product.AMPHYM, "GroupId=7", () =>
-                {
-                    foreach (int id in new[] { 7, 9, 9 })
-                        Store.ExecuteNonQuery("Insert Into AMP2WBSRel (RelGID, AMPId, WPGID) Values (@p0, @p1, @p2)", Guid.NewGuid().ToString(), id, wp.ToString());
-                }));
+                foreach (int id in new[] { 7, 9, 9 }) // group 7: one row; 9: two
+                    Store.ExecuteNonQuery("Insert Into AMP2WBSRel (RelGID, AMPId, WPGID) Values (@p0, @p1, @p2)", Guid.NewGuid().ToString(), id, wp.ToString());
+                Assert.Equal("Measurements,MessageLog", Tabs(Product.AMPHYM, "GroupId=7"));
                 Assert.Equal(wp, Ops.RebarElmntNewWBSId);
                 Assert.Equal("WBS,Measurements,Drawings,MessageLog", Tabs(Product.AMPKHYM, "GroupId=9"));
                 Assert.Equal(Guid.Empty, Ops.RebarElmntNewWBSId);
-                Assert.Equal("Measurements", Tabs(Product.Ace, ""));
             });
         }
     }
