@@ -3,7 +3,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 export DISPLAY="${DISPLAY:-:99}"
-if ! pgrep -x Xvfb >/dev/null; then
+if [ ! -e "/tmp/.X11-unix/X${DISPLAY#:}" ]; then
   Xvfb "$DISPLAY" -screen 0 1280x1024x24 >/dev/null 2>&1 &
   sleep 2
 fi
@@ -14,4 +14,4 @@ if ! pgrep -x mariadbd >/dev/null && ! pgrep -x mysqld >/dev/null; then
 fi
 dotnet build tests/evveLin.Tests.csproj -nologo -v q
 export MONO_IOMAP=all
-mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe tests/bin/Debug/net48/evveLin.Tests.dll -parallel none -noshadow "$@"
+mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe tests/bin/Debug/net48/evveLin.Tests.dll -parallel none -noshadow "$@" < /dev/null

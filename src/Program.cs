@@ -68,7 +68,7 @@ namespace evveLin
                 {
                     string[] msg = line.Split(new[] { '\t' }, 2);
                     int msgId;
-                    if (int.TryParse(msg[0], out msgId))
+                    if (int.TryParse(msg[0], out msgId) && frm.IsHandleCreated)
                         frm.BeginInvoke(new MethodInvoker(() => frm.HandleClientMessage(msgId, msg.Length > 1 ? msg[1] : "")));
                 }
             }) { IsBackground = true };
