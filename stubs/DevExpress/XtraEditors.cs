@@ -250,7 +250,7 @@ namespace DevExpress.XtraEditors
             {
                 int index = i;
                 var rb = new RadioButton { Text = Properties.Items[i].Description, AutoCheck = false, Checked = i == selectedIndex, TextAlign = ContentAlignment.MiddleLeft };
-                rb.Click += (s, e) => { if (Enabled) SelectedIndex = index; };
+                rb.Click += (s, e) => { if (Enabled) SelectedIndex = index; rb.Checked = index == selectedIndex; };
                 Controls.Add(rb);
             }
             if (selectedIndex >= Properties.Items.Count) SelectedIndex = -1;
