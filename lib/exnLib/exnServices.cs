@@ -119,7 +119,7 @@ namespace exnAppInterfaces
         /// <summary>The interface parameter string: "key=value;..."; empty when stand-alone.</summary>
         public string Param { get; private set; }
 
-        /// <summary>Tells the host that the program closes.</summary>
+        /// <summary>Ends the link with the host: here nothing is held open, as every message is flushed when sent.</summary>
         public void CloseApp(object prms) { }
     }
 }
