@@ -14,4 +14,6 @@ if ! pgrep -x mariadbd >/dev/null && ! pgrep -x mysqld >/dev/null; then
 fi
 dotnet build tests/evveLin.Tests.csproj -nologo -v q
 export MONO_IOMAP=all
-mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe tests/bin/Debug/net48/evveLin.Tests.dll -parallel none -noshadow "$@" < /dev/null
+runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
+# A home of their own: Mono's file dialog remembers its last folder there between runs.
+HOME="$(mktemp -d)" mono "$runner" tests/bin/Debug/net48/evveLin.Tests.dll -parallel none -noshadow "$@" < /dev/null

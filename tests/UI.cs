@@ -34,7 +34,11 @@ namespace evveLin.Tests
             });
             t.SetApartmentState(ApartmentState.STA);
             t.Start();
-            if (!t.Join(TimeSpan.FromMinutes(3))) throw new TimeoutException("UI thread did not finish");
+            if (!t.Join(TimeSpan.FromMinutes(3)))
+            {
+                t.Abort();
+                throw new TimeoutException("UI thread did not finish");
+            }
             if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
         }
 
