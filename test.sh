@@ -1,12 +1,14 @@
 #!/usr/bin/env bash
-# Builds everything and runs all tests under Mono, with Xvfb and MariaDB started when they are not running.
+# Builds everything and runs all tests under Mono, on a display of their own, with MariaDB started when it is not running.
 set -euo pipefail
 cd "$(dirname "$0")"
-export DISPLAY="${DISPLAY:-:99}"
-if [ ! -e "/tmp/.X11-unix/X${DISPLAY#:}" ]; then
-  Xvfb "$DISPLAY" -screen 0 1280x1024x24 >/dev/null 2>&1 &
-  sleep 2
-fi
+# A display of its own: Xvfb picks a free number and writes it once it takes connections.
+xnum="$(mktemp)"
+Xvfb -displayfd 3 -screen 0 1280x1024x24 3>"$xnum" >/dev/null 2>&1 &
+xpid=$!
+trap 'kill $xpid 2>/dev/null' EXIT
+for i in $(seq 1 100); do [ -s "$xnum" ] && break; sleep 0.1; done
+export DISPLAY=":$(cat "$xnum")"
 if ! pgrep -x mariadbd >/dev/null && ! pgrep -x mysqld >/dev/null; then
   mkdir -p /run/mysqld && chown mysql:mysql /run/mysqld
   (mysqld_safe >/dev/null 2>&1 &)
