@@ -38,9 +38,11 @@ namespace evveLin.Tests
                 string seen = null;
                 UI.Answer<SelectLangFrm>(f => { UI.Find<RadioGroup>(f, "rgLanguages").EditValue = "el"; UI.Find<SimpleButton>(f, "sbOK").PerformClick(); });
                 UI.AnswerMessageBox("OK", t => seen = t);
-                UI.Click(UI.StartProgram(), "bbiSelectLanguage");
+                EvveLinRBFrm frm = UI.StartProgram();
+                UI.Click(frm, "bbiSelectLanguage");
                 Assert.Equal(Str("LanguageChange"), seen);
                 Assert.Equal("en", ilLIB.LanguageTwoLetters);
+                frm.Close();
                 AppSettings.Reload();
                 Assert.Equal("el", ilLIB.LanguageTwoLetters);
             });

@@ -29,12 +29,16 @@ namespace ILVSLib.ilAppSettings
         {
             get
             {
-                if (m_Values == null)
-                    m_Values = File.Exists(FileName)
-                        ? XElement.Load(FileName).Elements().ToDictionary(e => e.Name.LocalName, e => e.Value)
-                        : new Dictionary<string, string>();
+                if (m_Values == null) m_Values = Read();
                 return m_Values;
             }
+        }
+
+        static Dictionary<string, string> Read()
+        {
+            return File.Exists(FileName)
+                ? XElement.Load(FileName).Elements().ToDictionary(e => e.Name.LocalName, e => e.Value)
+                : new Dictionary<string, string>();
         }
 
         public static string Get(string name, string defaultValue = "")
@@ -52,9 +56,12 @@ namespace ILVSLib.ilAppSettings
         public static string RecentProjectFiles { get { return Get("RecentProjectFiles"); } set { Set("RecentProjectFiles", value); } }
         public static string Skin { get { return Get("Skin", "DevExpress Style"); } set { Set("Skin", value); } }
 
-        public static void Save()
+        /// <summary>Writes every value, or with keys only those, over what the file holds.</summary>
+        public static void Save(params string[] keys)
         {
-            new XElement("Settings", Values.Select(v => new XElement(v.Key, v.Value))).Save(FileName);
+            Dictionary<string, string> values = keys.Length == 0 ? Values : Read();
+            foreach (string key in keys) values[key] = Get(key);
+            new XElement("Settings", values.Select(v => new XElement(v.Key, v.Value))).Save(FileName);
         }
 
         /// <summary>Forgets the values read, so the next use reads the file again.</summary>

@@ -47,7 +47,7 @@ namespace ILVSLib
         public static void SetSkin(string skin)
         {
             AppSettings.Skin = skin;
-            AppSettings.Save();
+            AppSettings.Save("Skin");
             foreach (ilForm f in m_PreparedForms.ToArray()) f.ApplySkin(skin);
         }
     }

@@ -151,7 +151,7 @@ namespace ILVSLib
         {
             Rectangle b = form.WindowState == FormWindowState.Normal ? form.Bounds : form.RestoreBounds;
             AppSettings.Set("Layout_" + name, string.Format("{0},{1},{2},{3},{4}", b.X, b.Y, b.Width, b.Height, (int)form.WindowState));
-            AppSettings.Save();
+            AppSettings.Save("Layout_" + name);
         }
 
         /// <summary>Puts back the saved bounds and state; false when none were saved.</summary>
