@@ -23,8 +23,10 @@ namespace evveLin
             Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
             Application.ThreadException += (s, e) => ilLIB.HandleExceptions(e.Exception, true, true);
             EvveLinRBFrm frm = Start(args.Length > 0 ? args[0] : "");
-            if (frm != null)
-                Application.Run(frm);
+            if (frm == null) return;
+            // The host's close can come while a dialog's loop runs, which takes the quit: once the form is gone, the program ends.
+            Application.Idle += (s, e) => { if (frm.IsDisposed) Environment.Exit(0); };
+            Application.Run(frm);
         }
 
         /// <summary>Reads the interface string, the licence and the store, then makes the main form (null when the store fails).</summary>

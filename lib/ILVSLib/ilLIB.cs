@@ -105,7 +105,7 @@ namespace ILVSLib
         {
             while (ex is System.Reflection.TargetInvocationException && ex.InnerException != null) ex = ex.InnerException;
             if (log && !(ex is MessageException))
-                File.AppendAllText(LogFileName, string.Format("{0:u} {1}{2}", DateTime.Now, ex, Environment.NewLine));
+                File.AppendAllText(LogFileName, string.Format("{0:u} {1}{2}", DateTime.UtcNow, ex, Environment.NewLine));
             if (show) MsgBox(ex.Message);
         }
 
