@@ -231,6 +231,9 @@ namespace evveLin.Tests
                 UI.Find<SimpleButton>(pg, "sbSave").Focus();
                 Raise(frm, "OnActivated");
                 Assert.True(pg.Appearance.Header.Font.Bold && ((TablePage)pg.Controls[0]).Grid.Focused);
+                frm.ViewsContainer.SelectedTabPageIndex = 1;
+                pg = frm.ViewsContainer.SelectedTabPage;
+                Assert.True(pg.Appearance.Header.Font.Bold && ((TablePage)pg.Controls[0]).Grid.Focused && !frm.ViewsContainer.TabPages[0].Appearance.Header.Font.Bold);
                 Raise(frm, "OnDeactivate");
                 Assert.False(pg.Appearance.Header.Font.Bold);
             });

@@ -41,6 +41,7 @@ namespace exnLib
         ProjectPanel Panels { get; }
         void DoOnActivate();
         void DoOnDeactivate();
+        void SetDocsContainerPageFocus(XtraTabPage pg, bool isActive);
         BarItem GetBarItem(BarMngrItem item);
         void PrepareButtons(object sender, BarManager bm);
         void SetButtons();

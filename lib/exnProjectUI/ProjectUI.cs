@@ -163,8 +163,16 @@ namespace exnProjectUI
                 ui.ShowPage("MessageLog", R.RsrcMngr.GetStrRsrc("TabMessageLog"),
                     ui.m_Log = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both });
             if (ui.DocsContainer.TabPages.Count > 0) ui.DocsContainer.SelectedTabPageIndex = 0;
+            ui.DocsContainer.SelectedPageChanged += ui.PageChanged;
             NotificationsManager.AddNotificationClient(ui);
             return ui;
+        }
+
+        /// <summary>The header of the page left turns regular, the new page's bold and its control is activated.</summary>
+        void PageChanged(object sender, TabPageChangedEventArgs e)
+        {
+            MainOps.MainFrmOperations.SetDocsContainerPageFocus(e.PrevPage, false);
+            MainOps.MainFrmOperations.SetDocsContainerPageFocus(e.Page, true);
         }
 
         DataTable WBSCodes()
@@ -242,6 +250,7 @@ namespace exnProjectUI
 
         public void OnCloseProject()
         {
+            DocsContainer.SelectedPageChanged -= PageChanged;
             DocsContainer.TabPages.Clear();
             m_Log = null;
             NotificationsManager.RemoveNotificationClient(this);
