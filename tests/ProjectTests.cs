@@ -205,10 +205,15 @@ namespace evveLin.Tests
         {
             Run(frm =>
             {
+                Guid other = New(frm, "Other");
                 ApplicationNotificationMessage get = new ApplicationNotificationMessage(ApplicationNotificationCode.GetProject,
                     new GetProjectInfo { DsSpec = Services.ExnDataStores.Proj, ProjId = New(frm, "Global") });
                 ILVSLib.Notifications.NotificationsManager.SendNotification(get);
                 Assert.Same(Proj, get.RetData);
+                ((GetProjectInfo)get.Data).ProjId = other;
+                ILVSLib.Notifications.NotificationsManager.SendNotification(get);
+                Assert.Equal("Other", ((IProjectDomainExt)get.RetData).ProjectData.Rows[0]["ProjTitle"]);
+                Assert.EndsWith(" (Global)", frm.Text);
                 ILVSLib.Notifications.NotificationsManager.SendNotification(new ApplicationNotificationMessage(ApplicationNotificationCode.CloseProjects, null));
                 Assert.True(Proj == null && Tabs(frm) == "");
                 Assert.Null(((IProjectDomainExt)get.RetData).MdtrExec(ProjMdtrActions.MdtrActsProjectUI, new ProjectUIActionPrms { ActionId = ProjectUIAction.Categs }));

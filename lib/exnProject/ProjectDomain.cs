@@ -37,10 +37,10 @@ namespace exnProject
 
         static readonly List<IProjectDomainExt> m_Open = new List<IProjectDomainExt>();
 
-        /// <summary>The open project projId of the store, else that project opened.</summary>
+        /// <summary>The open project projId of the store, else that project opened (not shown in the main window).</summary>
         public static IProjectDomainExt GetProject(DatastoreSpec dsSpec, Guid projId)
         {
-            return m_Open.Find(p => p.ProjGID == projId && p.Services.DataStores.Proj.IsSame(dsSpec)) ?? Open(dsSpec, projId, false);
+            return m_Open.Find(p => p.ProjGID == projId && p.Services.DataStores.Proj.IsSame(dsSpec)) ?? Open(dsSpec, projId, false, false);
         }
 
         public static void CloseAllProjects()
@@ -59,8 +59,8 @@ namespace exnProject
                 : new Services(new ExnDataStores { Proj = dsSpec, Lib = ExnAppServices.ExnDataStores.Lib });
         }
 
-        /// <summary>Opens the project: its mediator is attached, then the program is told (NewProject or OpenProject).</summary>
-        public static IProjectDomainExt Open(DatastoreSpec dsSpec, Guid projId, bool isNew)
+        /// <summary>Opens the project: its mediator is attached, then the program is told (NewProject or OpenProject) when show.</summary>
+        public static IProjectDomainExt Open(DatastoreSpec dsSpec, Guid projId, bool isNew, bool show = true)
         {
             Services services = ServicesOf(dsSpec);
             ProjectDomain proj = new ProjectDomain
@@ -71,7 +71,7 @@ namespace exnProject
             };
             m_Open.Add(proj);
             NotificationsManager.SendNotification(new ProjectDomainNotificationMessage(ProjectDomainNotificationCode.HandleNotification, projId, proj));
-            NotificationsManager.SendNotification(new ApplicationNotificationMessage(isNew ? ApplicationNotificationCode.NewProject : ApplicationNotificationCode.OpenProject, proj));
+            if (show) NotificationsManager.SendNotification(new ApplicationNotificationMessage(isNew ? ApplicationNotificationCode.NewProject : ApplicationNotificationCode.OpenProject, proj));
             return proj;
         }
 
