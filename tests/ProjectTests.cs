@@ -205,10 +205,15 @@ namespace evveLin.Tests
         {
             Run(frm =>
             {
+                Guid other = New(frm, "Other");
                 ApplicationNotificationMessage get = new ApplicationNotificationMessage(ApplicationNotificationCode.GetProject,
                     new GetProjectInfo { DsSpec = Services.ExnDataStores.Proj, ProjId = New(frm, "Global") });
                 ILVSLib.Notifications.NotificationsManager.SendNotification(get);
                 Assert.Same(Proj, get.RetData);
+                ((GetProjectInfo)get.Data).ProjId = other;
+                ILVSLib.Notifications.NotificationsManager.SendNotification(get);
+                Assert.Equal("Other", ((IProjectDomainExt)get.RetData).ProjectData.Rows[0]["ProjTitle"]);
+                Assert.EndsWith(" (Global)", frm.Text);
                 ILVSLib.Notifications.NotificationsManager.SendNotification(new ApplicationNotificationMessage(ApplicationNotificationCode.CloseProjects, null));
                 Assert.True(Proj == null && Tabs(frm) == "");
                 Assert.Null(((IProjectDomainExt)get.RetData).MdtrExec(ProjMdtrActions.MdtrActsProjectUI, new ProjectUIActionPrms { ActionId = ProjectUIAction.Categs }));
@@ -231,6 +236,9 @@ namespace evveLin.Tests
                 UI.Find<SimpleButton>(pg, "sbSave").Focus();
                 Raise(frm, "OnActivated");
                 Assert.True(pg.Appearance.Header.Font.Bold && ((TablePage)pg.Controls[0]).Grid.Focused);
+                frm.ViewsContainer.SelectedTabPageIndex = 1;
+                pg = frm.ViewsContainer.SelectedTabPage;
+                Assert.True(pg.Appearance.Header.Font.Bold && ((TablePage)pg.Controls[0]).Grid.Focused && !frm.ViewsContainer.TabPages[0].Appearance.Header.Font.Bold);
                 Raise(frm, "OnDeactivate");
                 Assert.False(pg.Appearance.Header.Font.Bold);
             });
