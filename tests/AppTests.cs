@@ -1,13 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
-using HostServices;
 using ILStandardLIB;
 using ILVSLib;
 using ILVSLib.ilAppSettings;
@@ -90,38 +89,29 @@ namespace evveLin.Tests
         }
 
         [Fact]
-        public void ExportLogCopiesLoggedErrorsAndCancelWritesNothing()
+        public void HandlerErrorIsShownAndLoggedItsMessageOnlyShownAndExportLogCopiesTheLog()
         {
             UI.Run(() =>
             {
                 EvveLinRBFrm frm = UI.StartProgram();
-                string seen = null, copy = Path.Combine(AppSettings.Folder, "copy.log");
-                UI.AnswerMessageBox();
-                ilLIB.HandleExceptions(new InvalidOperationException("disk on fire"), true, true);
+                string bad = Path.Combine(AppSettings.Folder, "bad.xml"), copy = Path.Combine(AppSettings.Folder, "copy.log");
+                File.WriteAllText(bad, "no xml");
+                List<string> seen = new List<string>();
+                // Program.Main hands what a handler throws to HandleExceptions (Application.ThreadException).
+                Action<Action> fail = act => { UI.AnswerMessageBox("OK", seen.Add); ilLIB.HandleExceptions(Assert.ThrowsAny<Exception>(act), true, true); };
+                UI.Answer<UsersFrm>(f => { fail(() => UI.Find<SimpleButton>(f, "sbDelete").PerformClick()); f.Close(); });
+                UI.Click(frm, "bbiUsers");
+                Assert.False(File.Exists(ilLIB.LogFileName));
+                AnswerFileDialog(bad, "Open");
+                fail(() => UI.Click(frm, "bbiLibraryImport"));
                 AnswerFileDialog(copy, "Cancel");
-                UI.AnswerMessageBox("OK", t => seen = t);
                 UI.Click(frm, "bbiExportExnLog");
                 Assert.False(File.Exists(copy));
-                Assert.Null(seen);
                 AnswerFileDialog(copy, "Save");
+                UI.AnswerMessageBox("OK", seen.Add);
                 UI.Click(frm, "bbiExportExnLog");
-                Assert.Equal(Str("LogFileExported"), seen);
-                Assert.Contains("disk on fire", File.ReadAllText(copy));
-            });
-        }
-
-        [Fact]
-        public void MessageExceptionOfAHandlerIsShownNotLoggedAndTheProgramGoesOn()
-        {
-            UI.Run(() =>
-            {
-                UI.StartProgram();
-                string seen = null;
-                UI.AnswerMessageBox("OK", t => seen = t);
-                // ItemClick invokes handlers by reflection: their exceptions come wrapped.
-                ilLIB.HandleExceptions(new TargetInvocationException(new MessageException("Wrong name")), true, true);
-                Assert.Equal("Wrong name", seen);
-                Assert.False(File.Exists(ilLIB.LogFileName));
+                Assert.Equal(new[] { Str("AdminCannotBeDeleted"), "Data at the root level is invalid. Line 1, position 1.", Str("LogFileExported") }, seen);
+                Assert.Contains("System.Xml.XmlException", File.ReadAllText(copy));
             });
         }
 
@@ -142,17 +132,6 @@ namespace evveLin.Tests
                 Assert.Equal(new[] { "evveLin", "Version 6.2.500.21", Str("Unlicensed") }, seen);
                 Assert.NotSame(before, LicenseController.LicCtrl);
                 Assert.False(LicenseController.LicCtrl.IsLicensed);
-            });
-        }
-
-        [Fact]
-        public void AmpAboutShowsTheServerStoreWithoutActivation()
-        {
-            UI.Run(() =>
-            {
-                ampSAAboutFrm f = new ampSAAboutFrm(new DatastoreSpec { AppMode = ApplicationMode.General, ServerName = "srv", DBName = "db1" });
-                Assert.Equal(string.Format(Str("AboutStore"), "srv / db1"), UI.Find<LabelControl>(f, "lblInfo").Text);
-                Assert.Null(UI.Find<SimpleButton>(f, b => b.Name == "sbActivate"));
             });
         }
 

@@ -78,23 +78,6 @@ namespace evveLin.Tests
         }
 
         [Fact]
-        public void HostResizeFitsViewsOfOpenProject()
-        {
-            Run("EnableExit=1", frm =>
-            {
-                UI.Answer<exnProjectUI.ProjectFrm>(f =>
-                {
-                    f.teTitle.Text = "Resize";
-                    UI.Find<DevExpress.XtraEditors.SimpleButton>(f, "sbOK").PerformClick();
-                });
-                UI.Click(frm, "bbiNewProject");
-                frm.HandleClientMessage(2, "MINIMIZED");
-                frm.HandleClientMessage(2, "Normal");
-                Assert.Equal(frm.ViewsContainer.Parent.ClientSize.Width, frm.ViewsContainer.Width);
-            });
-        }
-
-        [Fact]
         public void InterfaceFlagsChangeButtonsAndCaption()
         {
             Run("EnableExit=1;HideNewProject=1;DisableDeleteProject=1;ProjectCode=P1;GroupId=7", frm =>

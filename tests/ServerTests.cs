@@ -21,13 +21,19 @@ namespace evveLin.Tests
         static readonly Datastore Root = Datastores.CreateDatastore("Trusted_Connection=True", ConnectionType.SQLNative);
         readonly List<string> m_Dbs = new List<string>();
 
+        static readonly string[] Hosts = { "localhost", "127.0.0.1" };
+
         public ServerTests()
         {
-            foreach (string host in new[] { "localhost", "127.0.0.1" })
+            foreach (string host in Hosts)
                 Root.ExecuteNonQuery(string.Format("Create User If Not Exists {0}@'{1}' Identified By '{2}'; Grant All On *.* To {0}@'{1}'", User, host, Pw));
         }
 
-        public void Dispose() { m_Dbs.ForEach(db => Root.ExecuteNonQuery("Drop Database If Exists `" + db + "`")); }
+        public void Dispose()
+        {
+            m_Dbs.ForEach(db => Root.ExecuteNonQuery("Drop Database If Exists `" + db + "`"));
+            foreach (string host in Hosts) Root.ExecuteNonQuery(string.Format("Drop User If Exists {0}@'{1}'", User, host));
+        }
 
         string NewName()
         {
