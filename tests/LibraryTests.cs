@@ -163,10 +163,13 @@ namespace evveLin.Tests
                 Assert.Equal("The import has finished.", seen);
                 Assert.Equal(before + "|1,s,", Dump("LibParams", "LibRebarSizes", "LibShapes"));
 
-                LibItems items = new LibItems(data, false);
-                items.Items[1].Selected = true;
+                data.Tables[0].Clear();
                 data.Tables[1].Clear();
-                new LibDataImport().Import(ExnAppServices.ExnDataStores.Lib, items.Items, data);
+                data.WriteXml(file, XmlWriteMode.WriteSchema);
+                Tick("LibRebarSizes");
+                ChooseFile(file);
+                UI.AnswerMessageBox();
+                UI.Click(frm, "bbiLibraryImport");
                 Assert.Equal(before.Split('|')[0] + "|", Dump("LibParams", "LibRebarSizes"));
             });
         }
