@@ -31,7 +31,7 @@ namespace evveLin.Tests
         static string Tabs(EvveLinRBFrm frm) { return string.Join(",", frm.ViewsContainer.TabPages.Select(p => p.Name)); }
 
         /// <summary>Answers the project dialog with title and code, ticking or selecting the projects named; Cancel when title is null.</summary>
-        static void Answer(string title, string code = "", string choose = null)
+        internal static void Answer(string title, string code = "", string choose = null)
         {
             UI.Answer<ProjectFrm>(f =>
             {

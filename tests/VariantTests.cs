@@ -126,6 +126,8 @@ namespace evveLin.Tests
             Run(() =>
             {
                 EvveLinRBFrm frm = Start(Product.MuM);
+                AnswerNew("Alpha");
+                Ops.NewProject();
                 AnswerNew("W");
                 Ops.NewProject();
                 string file = Path.Combine(AppSettings.Folder, "wbs.xml"), temp = Path.Combine(Path.GetTempPath(), "evveLin.mum"), seen = null;
@@ -141,9 +143,12 @@ namespace evveLin.Tests
                 UI.AnswerMessageBox("OK", t => seen = t);
                 UI.Click(frm, "bbiImport__MuMWBS");
                 Assert.Equal("Nothing to do: the project is up to date.", seen);
+                ProjectTests.Answer("", "", "W");
+                Menu(frm, "bbiOpenProject", "SDF files");
                 AnswerFile(file);
                 UI.Click(frm, "bbiRefresh__MuMWBS");
                 Assert.Equal("A:a2,B:b", Wbs());
+                Assert.Equal(before.ProjGID, Ops.Proj.ProjGID);
                 Store.ExecuteNonQuery("Insert Into Measurements (MsrmntGID, ProjGID, WBSGID, Formula, IsRebar, Quantity) Values ('m1', @p0, @p1, '2', 0, 2), ('m2', @p0, @p1, '3', 1, 3)",
                     Ops.Proj.ProjGID.ToString(), Store.CreateAndLoadDatatable("W", "Select WBSGID From WBS Where Code = 'A'").Rows[0][0]);
                 AnswerFile(file = file + ".out");

@@ -36,6 +36,10 @@ namespace exnProject
         public static readonly string[] Tables = { "Projects", "WBS", "MsrmntCategs", "ProjDFPs", "Measurements", "Drawings", "AMP2WBSRel", "TemplateParams" };
 
         static readonly List<IProjectDomainExt> m_Open = new List<IProjectDomainExt>();
+        static readonly Dictionary<string, Guid> m_LastClosed = new Dictionary<string, Guid>();
+
+        /// <summary>The project of the store closed last (Guid.Empty: none).</summary>
+        public static Guid LastClosed(DatastoreSpec dsSpec) { Guid id; m_LastClosed.TryGetValue(dsSpec.ConnectionString, out id); return id; }
 
         /// <summary>The open project projId of the store, else that project opened.</summary>
         public static IProjectDomainExt GetProject(DatastoreSpec dsSpec, Guid projId)
@@ -50,7 +54,7 @@ namespace exnProject
                 new CloseProjectAction(Guid.Empty, null).PerformAction(new CloseProjectActionParameters { Proj = p });
         }
 
-        internal static void Closed(IProjectDomainExt proj) { m_Open.Remove(proj); }
+        internal static void Closed(IProjectDomainExt proj) { m_Open.Remove(proj); m_LastClosed[proj.Services.DataStores.Proj.ConnectionString] = proj.ProjGID; }
 
         /// <summary>The services of the store: the program's own when it is the current store.</summary>
         public static Services ServicesOf(DatastoreSpec dsSpec)
@@ -62,6 +66,8 @@ namespace exnProject
         /// <summary>Opens the project: its mediator is attached, then the program is told (NewProject or OpenProject).</summary>
         public static IProjectDomainExt Open(DatastoreSpec dsSpec, Guid projId, bool isNew)
         {
+            // A local store's spec names its file, so a reload by file name (mum's WBS import) finds the store.
+            if (dsSpec.IsSingleUser) dsSpec.Filename = dsSpec.GetMainFilename();
             Services services = ServicesOf(dsSpec);
             ProjectDomain proj = new ProjectDomain
             {

@@ -32,7 +32,7 @@ namespace exnProjectUI
         }
     }
 
-    /// <summary>Opens a project: the chosen one, the one of ProjSpec, or the first; a file name switches to that local store first.</summary>
+    /// <summary>Opens a project: the chosen one, the one of ProjSpec, or the store's last closed one, else its first; a file name switches to that local store first.</summary>
     public class OpenProjectAction : exnBaseAction
     {
         public OpenProjectAction(Guid operationId) { }
@@ -40,7 +40,7 @@ namespace exnProjectUI
         {
             OpenProjectActionParameters p = prms as OpenProjectActionParameters;
             DatastoreSpec spec = p.dsSpec;
-            // A ProjSpec that is no Guid names the local store's file ("": the default one): its first project opens.
+            // A ProjSpec that is no Guid names the local store's file ("": the default one): its project closed last opens, else its first.
             Guid id;
             bool byFile = p.ProjSpec != null && !Guid.TryParse(p.ProjSpec, out id);
             if (byFile) spec.Filename = p.ProjSpec;
@@ -198,7 +198,8 @@ namespace exnProjectUI
                     page.Grid.DataBindingComplete += (s, e) =>
                     {
                         codes = WBSCodes();
-                        page.Grid.Columns["WBSGID"].HeaderText = "WBS";
+                        page.Grid.Columns["WBSGID"].HeaderText = ops.RebarElmntWBSCaption == null ? "WBS" : R.RsrcMngr.GetStrRsrc(ops.RebarElmntWBSCaption);
+                        page.Grid.Columns["WBSGID"].ReadOnly = !ops.RebarEnableWBSItem;
                         page.Table.ColumnChanging -= ToWBSGID;
                         page.Table.ColumnChanging += ToWBSGID;
                     };
