@@ -157,13 +157,14 @@ namespace evveLin.Tests
             });
         }
 
-        /// <summary>The pages of a new project under product with param.</summary>
-        static string Tabs(Product product, string param)
+        /// <summary>The pages of a new project under product with param; then runs on its Measurements page.</summary>
+        static string Tabs(Product product, string param, Action<TablePage> then = null)
         {
             EvveLinRBFrm frm = Start(product, param);
             AnswerNew("P");
             Ops.NewProject();
             string tabs = string.Join(",", frm.ViewsContainer.TabPages.Select(t => t.Name));
+            then?.Invoke((TablePage)frm.ViewsContainer.TabPages.First(t => t.Name == "Measurements").Controls[0]);
             frm.Close();
             return tabs;
         }
@@ -177,7 +178,11 @@ namespace evveLin.Tests
                 Guid wp = Guid.NewGuid();
                 foreach (int id in new[] { 7, 9, 9 }) // group 7: one row; 9: two
                     Store.ExecuteNonQuery("Insert Into AMP2WBSRel (RelGID, AMPId, WPGID) Values (@p0, @p1, @p2)", Guid.NewGuid().ToString(), id, wp.ToString());
-                Assert.Equal("Measurements,MessageLog", Tabs(Product.AMPHYM, "GroupId=7"));
+                Assert.Equal("Measurements,MessageLog", Tabs(Product.AMPHYM, "GroupId=7", m =>
+                {
+                    UI.Find<SimpleButton>(m, "sbAdd").PerformClick();
+                    Assert.True(m.Table.Rows[0]["WBSGID"].Equals(wp.ToString()) && m.Grid.Rows[0].Cells["WBSGID"].ReadOnly);
+                }));
                 Assert.Equal(wp, Ops.RebarElmntNewWBSId);
                 Assert.Equal("WBS,Measurements,Drawings,MessageLog", Tabs(Product.AMPKHYM, "GroupId=9"));
                 Assert.Equal(Guid.Empty, Ops.RebarElmntNewWBSId);

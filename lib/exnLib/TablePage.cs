@@ -46,6 +46,9 @@ namespace exnLib
 
         public DataTable Table { get; private set; }
 
+        /// <summary>Asked before a save, once the edit ends: false saves nothing.</summary>
+        public Func<bool> CanSave { get; set; } = () => true;
+
         public GridControl Grid { get { return m_Grid; } }
 
         /// <summary>Reads the rows again from the store.</summary>
@@ -66,6 +69,7 @@ namespace exnLib
         {
             m_Grid.EndEdit();
             BindingContext[Table].EndCurrentEdit();
+            if (!CanSave()) return;
             m_Datastore.SaveDatatable(Table, m_Table);
             Table.AcceptChanges();
         }

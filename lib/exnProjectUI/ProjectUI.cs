@@ -54,7 +54,9 @@ namespace exnProjectUI
                 "Select * From Projects Order By ProjTitle");
             if (!Guid.TryParse(p.ProjSpec, out id))
             {
-                DataRow[] rows = p.SelectProject && !byFile ? ProjectFrm.SelectProjects("bbiOpenProject", projects, false) : projects.Select();
+                string last = ProjectDomain.LastClosed(spec).ToString();
+                DataRow[] rows = p.SelectProject && !byFile ? ProjectFrm.SelectProjects("bbiOpenProject", projects, false)
+                    : projects.Select().OrderBy(r => r["ProjGID"].ToString() != last).ToArray();
                 if (rows.Length == 0) return false;
                 id = new Guid(rows[0]["ProjGID"].ToString());
             }
@@ -184,7 +186,16 @@ namespace exnProjectUI
                 page.Defaults["ProjGID"] = m_Proj.ProjGID.ToString();
                 if (table == "Measurements")
                 {
+                    IMainFrmOperations ops = MainOps.MainFrmOperations;
                     page.Defaults["IsRebar"] = 0;
+                    if (ops.RebarElmntNewWBSId != Guid.Empty) page.Defaults["WBSGID"] = ops.RebarElmntNewWBSId.ToString();
+                    // A rebar measurement is saved only with its WBS item.
+                    page.CanSave = () =>
+                    {
+                        if (page.Table.Select("IsRebar = 1 And IsNull(WBSGID, '') = ''", "", DataViewRowState.Added | DataViewRowState.ModifiedCurrent).Length == 0) return true;
+                        ilLIB.MsgBoxRsrc(ops.RebarSelectWBSMsg);
+                        return false;
+                    };
                     // The WBS item is shown and typed as its code; the codes are read again with the rows.
                     DataTable codes = WBSCodes();
                     void ToWBSGID(object s, DataColumnChangeEventArgs e)
