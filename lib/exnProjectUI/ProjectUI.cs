@@ -32,7 +32,7 @@ namespace exnProjectUI
         }
     }
 
-    /// <summary>Opens a project: the chosen one, the one of ProjSpec, or the first; a file name switches to that local store first.</summary>
+    /// <summary>Opens a project: the chosen one, the one of ProjSpec, or the store's last closed one, else its first; a file name switches to that local store first.</summary>
     public class OpenProjectAction : exnBaseAction
     {
         public OpenProjectAction(Guid operationId) { }
@@ -40,7 +40,7 @@ namespace exnProjectUI
         {
             OpenProjectActionParameters p = prms as OpenProjectActionParameters;
             DatastoreSpec spec = p.dsSpec;
-            // A ProjSpec that is no Guid names the local store's file ("": the default one): its first project opens.
+            // A ProjSpec that is no Guid names the local store's file ("": the default one): its project closed last opens, else its first.
             Guid id;
             bool byFile = p.ProjSpec != null && !Guid.TryParse(p.ProjSpec, out id);
             if (byFile) spec.Filename = p.ProjSpec;
@@ -54,7 +54,9 @@ namespace exnProjectUI
                 "Select * From Projects Order By ProjTitle");
             if (!Guid.TryParse(p.ProjSpec, out id))
             {
-                DataRow[] rows = p.SelectProject && !byFile ? ProjectFrm.SelectProjects("bbiOpenProject", projects, false) : projects.Select();
+                string last = ProjectDomain.LastClosed(spec).ToString();
+                DataRow[] rows = p.SelectProject && !byFile ? ProjectFrm.SelectProjects("bbiOpenProject", projects, false)
+                    : projects.Select().OrderBy(r => r["ProjGID"].ToString() != last).ToArray();
                 if (rows.Length == 0) return false;
                 id = new Guid(rows[0]["ProjGID"].ToString());
             }
@@ -192,7 +194,16 @@ namespace exnProjectUI
                 page.Defaults["ProjGID"] = m_Proj.ProjGID.ToString();
                 if (table == "Measurements")
                 {
+                    IMainFrmOperations ops = MainOps.MainFrmOperations;
                     page.Defaults["IsRebar"] = 0;
+                    if (ops.RebarElmntNewWBSId != Guid.Empty) page.Defaults["WBSGID"] = ops.RebarElmntNewWBSId.ToString();
+                    // A rebar measurement is saved only with its WBS item.
+                    page.CanSave = () =>
+                    {
+                        if (page.Table.Select("IsRebar = 1 And IsNull(WBSGID, '') = ''", "", DataViewRowState.Added | DataViewRowState.ModifiedCurrent).Length == 0) return true;
+                        ilLIB.MsgBoxRsrc(ops.RebarSelectWBSMsg);
+                        return false;
+                    };
                     // The WBS item is shown and typed as its code; the codes are read again with the rows.
                     DataTable codes = WBSCodes();
                     void ToWBSGID(object s, DataColumnChangeEventArgs e)
@@ -206,7 +217,8 @@ namespace exnProjectUI
                     page.Grid.DataBindingComplete += (s, e) =>
                     {
                         codes = WBSCodes();
-                        page.Grid.Columns["WBSGID"].HeaderText = "WBS";
+                        page.Grid.Columns["WBSGID"].HeaderText = ops.RebarElmntWBSCaption == null ? "WBS" : R.RsrcMngr.GetStrRsrc(ops.RebarElmntWBSCaption);
+                        page.Grid.Columns["WBSGID"].ReadOnly = !ops.RebarEnableWBSItem;
                         page.Table.ColumnChanging -= ToWBSGID;
                         page.Table.ColumnChanging += ToWBSGID;
                     };
