@@ -83,6 +83,7 @@ namespace evveLin.Tests
         public void MumSignInFallsBackToLocalThenServerListsSwitchStores()
         {
             DatastoreSpec srv = Server("QTOBoosterDB");
+            ILVSLib.Datastores.Datastores.CreateDatastore("Trusted_Connection=True", ILVSLib.Datastores.ConnectionType.SQLNative).ExecuteNonQuery("Drop Database If Exists QTOBoosterDB");
             new bririzoServerHost.bririzoServerProjectsHostServices(srv).InitializeProjectsDatabase(srv.CreateDatastore());
             try
             {
