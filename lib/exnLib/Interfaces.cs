@@ -132,8 +132,6 @@ namespace exnLib
         void OnCloseProject();
         /// <summary>Reloads every page from the store.</summary>
         void RefreshAll();
-        /// <summary>Shows content as the page name (selects the page when it is there already).</summary>
-        void ShowPage(string name, string caption, Control content);
         /// <summary>Adds a line to the message log page.</summary>
         void Log(string text);
     }

@@ -1,12 +1,11 @@
 // Stand-in for DevExpress WinForms (commercial, not served), written for evveLin:
 // DevExpress.XtraBars - bar items and their links. An item is shown by one System.Windows.Forms
-// ToolStripItem per link (a "view"); Caption, Hint, Enabled, Visibility and image changes go
+// ToolStripItem per link (a "view"); Caption, Hint, Enabled and Visibility changes go
 // straight to every view. RibbonControl and RibbonStatusBar (XtraBarsRibbon.cs) make the views.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.Utils;
 
@@ -20,27 +19,17 @@ namespace DevExpress.XtraBars
 
     public class ItemClickEventArgs : EventArgs
     {
-        public ItemClickEventArgs(BarItem item, BarItemLink link) { Item = item; Link = link; }
+        public ItemClickEventArgs(BarItem item) { Item = item; }
         public BarItem Item { get; }
-        public BarItemLink Link { get; }
     }
 
     public class BarManagerCategory
     {
         /// <summary>The category of an item that was given none.</summary>
         public static readonly BarManagerCategory Unassigned = new BarManagerCategory("(Unassigned Items)");
-        public BarManagerCategory() : this("") { }
         public BarManagerCategory(string name) { Name = name; }
         public string Name { get; set; }
-        public string Caption { get => Name; set => Name = value; }
         public override string ToString() => Name;
-    }
-
-    public class BarManagerCategoryCollection : Collection<BarManagerCategory>
-    {
-        /// <summary>The category with this name, or null.</summary>
-        public BarManagerCategory this[string name] { get { foreach (var c in this) if (c.Name == name) return c; return null; } }
-        public void AddRange(BarManagerCategory[] categories) { foreach (var c in categories) Add(c); }
     }
 
     /// <summary>The items of a bar manager; an item added twice is kept once.</summary>
@@ -50,7 +39,6 @@ namespace DevExpress.XtraBars
         internal BarItems(BarManager manager) { this.manager = manager; }
         /// <summary>The item with this Name, or null.</summary>
         public BarItem this[string name] { get { foreach (var i in this) if (i.Name == name) return i; return null; } }
-        public void AddRange(BarItem[] items) { foreach (var i in items) Add(i); }
         protected override void InsertItem(int index, BarItem item)
         {
             if (item == null || Contains(item)) return;
@@ -65,29 +53,21 @@ namespace DevExpress.XtraBars
     public class Bars : Collection<Bar>
     {
         /// <summary>The bar with this Name, or null.</summary>
-        public Bar this[string name] { get { foreach (var b in this) if (b.Name == name || b.BarName == name) return b; return null; } }
-        public void AddRange(Bar[] bars) { foreach (var b in bars) Add(b); }
+        public Bar this[string name] { get { foreach (var b in this) if (b.Name == name) return b; return null; } }
     }
 
     /// <summary>Owns the bar items of a form (a RibbonControl owns one: ribbon.Manager).</summary>
     public class BarManager : Component
     {
         public BarManager() { Items = new BarItems(this); }
-        public BarManager(IContainer container) : this() { container?.Add(this); }
         public BarItems Items { get; }
         public Bars Bars { get; } = new Bars();
-        public BarManagerCategoryCollection Categories { get; } = new BarManagerCategoryCollection();
-        public Control Form { get; set; }
     }
 
     /// <summary>A tool bar: only its name and links are kept (nothing draws a Bar).</summary>
     public class Bar
     {
-        public Bar() { }
-        public Bar(BarManager manager, string name) { Name = BarName = Text = name; Manager = manager; manager?.Bars.Add(this); }
         public string Name { get; set; }
-        public string BarName { get; set; }
-        public string Text { get; set; }
         public BarManager Manager { get; set; }
         public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
         public BarItemLink AddItem(BarItem item) => ItemLinks.Add(item);
@@ -96,14 +76,13 @@ namespace DevExpress.XtraBars
     /// <summary>One appearance of an item in a group, sub menu, bar or status bar.</summary>
     public class BarItemLink
     {
-        bool beginGroup, visible = true;
+        bool beginGroup;
         internal BarItemLink(BarItem item) { Item = item; }
         public BarItem Item { get; }
         internal BarItemLinkCollection Owner { get; set; }
         public bool BeginGroup { get => beginGroup; set { beginGroup = value; Owner?.Changed?.Invoke(); } }
-        public bool Visible { get => visible; set { visible = value; Item.UpdateViews(); } }
         public string Caption => Item.Caption;
-        internal bool Shown => visible && (Owner?.OwnerVisible?.Invoke() ?? true);
+        internal bool Shown => Owner?.OwnerVisible?.Invoke() ?? true;
     }
 
     public class BarItemLinkCollection : ObservedCollection<BarItemLink>
@@ -112,21 +91,12 @@ namespace DevExpress.XtraBars
         internal Func<bool> OwnerVisible;
         public BarItemLinkCollection()
         {
-            Added = l => { l.Owner = this; l.Item.links.Add(l); };
-            Removed = l => { l.Owner = null; l.Item.links.Remove(l); };
+            Added = l => l.Owner = this;
+            Removed = l => l.Owner = null;
         }
-        public BarItemLink Add(BarItem item) => Add(item, false);
-        public BarItemLink Add(BarItem item, bool beginGroup)
-        {
-            var link = new BarItemLink(item);
-            Add(link);
-            link.BeginGroup = beginGroup;
-            return link;
-        }
-        public void AddRange(BarItem[] items) { foreach (var i in items) Add(i); }
-        public BarItemLink Insert(int index, BarItem item) { var link = new BarItemLink(item); Insert(index, link); return link; }
+        public BarItemLink Add(BarItem item) { var link = new BarItemLink(item); Add(link); return link; }
         /// <summary>Inserts the item before the link (at the end when the link is not here).</summary>
-        public BarItemLink Insert(BarItemLink before, BarItem item) { int i = IndexOf(before); return Insert(i < 0 ? Count : i, item); }
+        public BarItemLink Insert(BarItemLink before, BarItem item) { int i = IndexOf(before); var link = new BarItemLink(item); Insert(i < 0 ? Count : i, link); return link; }
     }
 
     /// <summary>Base of all bar items.</summary>
@@ -135,38 +105,33 @@ namespace DevExpress.XtraBars
         string caption, hint;
         bool enabled = true;
         BarItemVisibility visibility;
-        BarItemPaintStyle paintStyle;
         BarManagerCategory category;
-        internal readonly List<BarItemLink> links = new List<BarItemLink>();
         readonly List<ToolStripItem> views = new List<ToolStripItem>();
 
-        protected BarItem() { ImageOptions = new BarItemImageOptions(this); }
         public string Name { get; set; }
         public int Id { get; set; } = -1;
         public object Tag { get; set; }
         public BarManager Manager { get; internal set; }
         public BarItemLinkAlignment Alignment { get; set; }
-        public BarItemImageOptions ImageOptions { get; }
+        public BarItemImageOptions ImageOptions { get; } = new BarItemImageOptions();
         public string Caption { get => caption; set { caption = value; UpdateViews(); } }
         public string Hint { get => hint; set { hint = value; UpdateViews(); } }
         public bool Enabled { get => enabled; set { enabled = value; UpdateViews(); } }
         public BarItemVisibility Visibility { get => visibility; set { visibility = value; UpdateViews(); } }
-        public BarItemPaintStyle PaintStyle { get => paintStyle; set { paintStyle = value; UpdateViews(); } }
+        public BarItemPaintStyle PaintStyle { get; set; }
         /// <summary>Never null: an item without a category is in BarManagerCategory.Unassigned.</summary>
         public BarManagerCategory Category { get => category ?? BarManagerCategory.Unassigned; set => category = value; }
-        public IList<BarItemLink> Links => links.AsReadOnly();
         public event ItemClickEventHandler ItemClick;
 
-        /// <summary>Raises ItemClick (sender = this item), as a click on the item's first link would.</summary>
-        public void PerformClick() => RaiseClick(links.Count > 0 ? links[0] : null);
-        internal void RaiseClick(BarItemLink link) { if (enabled) ItemClick?.Invoke(this, new ItemClickEventArgs(this, link)); }
+        /// <summary>Raises ItemClick (sender = this item), as a click on one of its views would.</summary>
+        public void PerformClick() { if (enabled) ItemClick?.Invoke(this, new ItemClickEventArgs(this)); }
         internal bool IsShown => visibility == BarItemVisibility.Always || visibility == BarItemVisibility.OnlyInRuntime;
 
         /// <summary>Makes the ToolStripItem that shows this item through a link.</summary>
         protected virtual ToolStripItem NewView(bool inMenu)
         {
             ToolStripItem v = inMenu ? new ToolStripMenuItem() : (ToolStripItem)new ToolStripButton();
-            v.Click += (s, e) => RaiseClick(((ToolStripItem)s).Tag as BarItemLink);
+            v.Click += (s, e) => PerformClick();
             return v;
         }
         internal ToolStripItem CreateView(BarItemLink link, bool inMenu)
@@ -183,8 +148,7 @@ namespace DevExpress.XtraBars
             v.Text = caption;
             v.ToolTipText = string.IsNullOrEmpty(hint) ? caption : hint;
             v.Enabled = enabled;
-            v.Image = ImageOptions.Image;
-            v.DisplayStyle = paintStyle == BarItemPaintStyle.Caption || ImageOptions.Image == null ? ToolStripItemDisplayStyle.Text : ToolStripItemDisplayStyle.ImageAndText;
+            v.DisplayStyle = ToolStripItemDisplayStyle.Text;
             v.Available = IsShown && ((v.Tag as BarItemLink)?.Shown ?? true);
         }
 
@@ -227,11 +191,6 @@ namespace DevExpress.XtraBars
 
     public class BarItemImageOptions
     {
-        readonly BarItem owner;
-        Image image;
-        internal BarItemImageOptions(BarItem owner) { this.owner = owner; }
-        public Image Image { get => image; set { image = value; owner.UpdateViews(); } }
-        public Image LargeImage { get; set; }
         public DefaultBoolean AllowGlyphSkinning { get; set; } = DefaultBoolean.Default;
     }
 
@@ -256,7 +215,6 @@ namespace DevExpress.XtraBars
         public event EventHandler GetItemData;
         public BarItemLink AddItem(BarItem item) => ItemLinks.Add(item);
         public BarItemLink InsertItem(BarItemLink before, BarItem item) => ItemLinks.Insert(before, item);
-        public void AddItems(BarItem[] items) => ItemLinks.AddRange(items);
 
         protected override ToolStripItem NewView(bool inMenu)
         {

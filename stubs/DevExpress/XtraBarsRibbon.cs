@@ -12,14 +12,10 @@ namespace DevExpress.XtraBars.Ribbon
 {
     public class RibbonPageCollection : ObservedCollection<RibbonPage>
     {
-        /// <summary>The page with this Name (else this Text), or null.</summary>
-        public RibbonPage this[string name] => this.FirstOrDefault(p => p.Name == name) ?? this.FirstOrDefault(p => p.Text == name);
+        /// <summary>The page with this Name, or null.</summary>
+        public RibbonPage this[string name] => this.FirstOrDefault(p => p.Name == name);
     }
-    public class RibbonPageGroupCollection : ObservedCollection<RibbonPageGroup>
-    {
-        /// <summary>The group with this Name (else this Text), or null.</summary>
-        public RibbonPageGroup this[string name] => this.FirstOrDefault(g => g.Name == name) ?? this.FirstOrDefault(g => g.Text == name);
-    }
+    public class RibbonPageGroupCollection : ObservedCollection<RibbonPageGroup> { }
 
     /// <summary>A top-level menu of the ribbon; Visible false hides it.</summary>
     public class RibbonPage : Component
@@ -28,13 +24,12 @@ namespace DevExpress.XtraBars.Ribbon
         bool visible = true;
         internal ToolStripMenuItem View;
         internal RibbonControl Ribbon;
-        public RibbonPage()
+        public RibbonPage(string text)
         {
+            Text = text;
             Groups.Added = g => g.Page = this;
-            Groups.Removed = g => g.Page = null;
             Groups.Changed = () => Ribbon?.Rebuild();
         }
-        public RibbonPage(string text) : this() { Text = text; }
         public string Name { get; set; }
         public string Text { get => text; set { text = value; if (View != null) View.Text = value; } }
         public bool Visible { get => visible; set { visible = value; if (View != null) View.Available = value; } }
@@ -46,12 +41,12 @@ namespace DevExpress.XtraBars.Ribbon
     {
         bool visible = true;
         internal RibbonPage Page;
-        public RibbonPageGroup()
+        public RibbonPageGroup(string text)
         {
+            Text = text;
             ItemLinks.OwnerVisible = () => visible;
             ItemLinks.Changed = () => Page?.Ribbon?.Rebuild();
         }
-        public RibbonPageGroup(string text) : this() { Text = text; }
         public string Name { get; set; }
         public string Text { get; set; }
         public bool Visible { get => visible; set { visible = value; foreach (var l in ItemLinks) l.Item.UpdateViews(); } }
@@ -78,13 +73,11 @@ namespace DevExpress.XtraBars.Ribbon
         readonly MenuStrip menu = new MenuStrip { Dock = DockStyle.Fill };
         int initCount;
         bool dirty;
-        RibbonStatusBar statusBar;
 
         public RibbonControl()
         {
             Manager = new BarManager();
             Pages.Added = p => p.Ribbon = this;
-            Pages.Removed = p => p.Ribbon = null;
             Pages.Changed = Rebuild;
             Controls.Add(menu);
             Dock = DockStyle.Top;
@@ -94,11 +87,6 @@ namespace DevExpress.XtraBars.Ribbon
         public RibbonPageCollection Pages { get; } = new RibbonPageCollection();
         public RibbonExpandCollapseItem ExpandCollapseItem { get; } = new RibbonExpandCollapseItem();
         public RibbonSearchEditItem SearchEditItem { get; } = new RibbonSearchEditItem();
-        public RibbonStatusBar StatusBar
-        {
-            get => statusBar;
-            set { statusBar = value; if (value != null && value.Ribbon != this) value.Ribbon = this; }
-        }
 
         public void BeginInit() => initCount++;
         public void EndInit() { if (initCount > 0 && --initCount == 0) Rebuild(); }
@@ -136,24 +124,13 @@ namespace DevExpress.XtraBars.Ribbon
             base.OnHandleCreated(e);
             if (dirty) Rebuild();
         }
-
-        protected override void OnParentChanged(EventArgs e)
-        {
-            base.OnParentChanged(e);
-            Manager.Form = FindForm() ?? Parent;
-        }
     }
 
     /// <summary>A StatusStrip (docked at the bottom) that shows its ItemLinks.</summary>
     public class RibbonStatusBar : StatusStrip
     {
-        RibbonControl ribbon;
         public RibbonStatusBar() { ItemLinks.Changed = () => BarItem.FillViews(Items, ItemLinks, false); }
         public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
-        public RibbonControl Ribbon
-        {
-            get => ribbon;
-            set { ribbon = value; if (value != null && value.StatusBar != this) value.StatusBar = this; }
-        }
+        public RibbonControl Ribbon { get; set; }
     }
 }

@@ -16,7 +16,6 @@ namespace DevExpress.XtraEditors.Controls
 
     public class EditorButton
     {
-        public EditorButton() : this(ButtonPredefines.Combo) { }
         public EditorButton(ButtonPredefines kind) { Kind = kind; }
         public ButtonPredefines Kind { get; set; }
     }
@@ -25,11 +24,9 @@ namespace DevExpress.XtraEditors.Controls
 
     public class RadioGroupItem
     {
-        public RadioGroupItem() { }
         public RadioGroupItem(object value, string description) { Value = value; Description = description; }
         public object Value { get; set; }
         public string Description { get; set; }
-        public override string ToString() => Description;
     }
 
     public class RadioGroupItemCollection : ObservedCollection<RadioGroupItem> { }
@@ -47,7 +44,6 @@ namespace DevExpress.XtraEditors.Repository
     public class MaskProperties
     {
         public bool UseMaskAsDisplayFormat { get; set; }
-        public string EditMask { get; set; } = "";
     }
 
     public class RepositoryItemTextEdit : RepositoryItem
@@ -55,8 +51,6 @@ namespace DevExpress.XtraEditors.Repository
         readonly TextBox owner;
         internal RepositoryItemTextEdit(TextBox owner) { this.owner = owner; }
         public char PasswordChar { get => owner.PasswordChar; set => owner.PasswordChar = value; }
-        public bool ReadOnly { get => owner.ReadOnly; set => owner.ReadOnly = value; }
-        public int MaxLength { get => owner.MaxLength; set => owner.MaxLength = value; }
         public MaskProperties Mask { get; } = new MaskProperties();
     }
 
@@ -126,23 +120,12 @@ namespace DevExpress.XtraEditors
     public class LabelControl : Label
     {
         LabelAutoSizeMode autoSizeMode;
-        public LabelControl()
-        {
-            AutoSize = true;
-            Appearance.DefaultFont = () => Parent?.Font;
-            Appearance.Changed += ApplyAppearance;
-        }
+        public LabelControl() { AutoSize = true; }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public LabelAutoSizeMode AutoSizeMode
         {
             get => autoSizeMode;
             set { autoSizeMode = value; AutoSize = value == LabelAutoSizeMode.Default || value == LabelAutoSizeMode.Horizontal; FitHeight(); }
-        }
-        void ApplyAppearance()
-        {
-            if (Appearance.Options.UseFont) Font = Appearance.Font;
-            if (Appearance.Options.UseForeColor) ForeColor = Appearance.ForeColor;
-            if (Appearance.Options.UseBackColor) BackColor = Appearance.BackColor;
         }
         void FitHeight()
         {
@@ -160,7 +143,6 @@ namespace DevExpress.XtraEditors
     {
         public TextEdit() { Properties = new RepositoryItemTextEdit(this); }
         public RepositoryItemTextEdit Properties { get; }
-        public object EditValue { get => Text; set => Text = value?.ToString() ?? ""; }
         public event EventHandler EditValueChanged;
         protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); EditValueChanged?.Invoke(this, EventArgs.Empty); }
     }
@@ -170,23 +152,7 @@ namespace DevExpress.XtraEditors
     {
         ImageLocation imageLocation;
         public SimpleButton() { UseVisualStyleBackColor = true; }
-        public ImageLocation ImageLocation
-        {
-            get => imageLocation;
-            set
-            {
-                imageLocation = value;
-                switch (value)
-                {
-                    case ImageLocation.TopCenter: ImageAlign = ContentAlignment.TopCenter; TextImageRelation = TextImageRelation.ImageAboveText; break;
-                    case ImageLocation.BottomCenter: ImageAlign = ContentAlignment.BottomCenter; TextImageRelation = TextImageRelation.TextAboveImage; break;
-                    case ImageLocation.MiddleRight: ImageAlign = ContentAlignment.MiddleRight; TextImageRelation = TextImageRelation.TextBeforeImage; break;
-                    case ImageLocation.MiddleCenter: ImageAlign = ContentAlignment.MiddleCenter; TextImageRelation = TextImageRelation.Overlay; break;
-                    default: ImageAlign = ContentAlignment.MiddleLeft; TextImageRelation = TextImageRelation.ImageBeforeText; break;
-                }
-                Invalidate();
-            }
-        }
+        public ImageLocation ImageLocation { get => imageLocation; set { imageLocation = value; Invalidate(); } }
         bool ImageOnly => imageLocation == ImageLocation.MiddleCenter && Image != null;
         protected override void OnPaint(PaintEventArgs e)
         {
@@ -207,9 +173,6 @@ namespace DevExpress.XtraEditors
     {
         public ComboBoxEdit() { Properties = new RepositoryItemComboBox(this); }
         public RepositoryItemComboBox Properties { get; }
-        public object EditValue { get => SelectedItem ?? Text; set { SelectedItem = value; if (SelectedItem == null) Text = value?.ToString() ?? ""; } }
-        public event EventHandler EditValueChanged;
-        protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); EditValueChanged?.Invoke(this, EventArgs.Empty); }
     }
 
     /// <summary>Radio buttons laid out in Properties.Columns columns; SelectedIndex -1 selects none.</summary>
@@ -282,7 +245,6 @@ namespace DevExpress.XtraEditors
     {
         public CheckEdit() { Properties = new RepositoryItemCheckEdit(this); }
         public RepositoryItemCheckEdit Properties { get; }
-        public object EditValue { get => Checked; set => Checked = value is bool b && b; }
     }
 
     /// <summary>A picture box; Properties.SizeMode and PictureAlignment place the image.</summary>
@@ -295,13 +257,9 @@ namespace DevExpress.XtraEditors
     /// <summary>The standard message box.</summary>
     public static class XtraMessageBox
     {
-        public static DialogResult Show(string text) => MessageBox.Show(text);
-        public static DialogResult Show(string text, string caption) => MessageBox.Show(text, caption);
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons) => MessageBox.Show(text, caption, buttons);
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) => MessageBox.Show(text, caption, buttons, icon);
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
             => MessageBox.Show(text, caption, buttons, icon, defaultButton);
-        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
-            => MessageBox.Show(owner, text, caption, buttons, icon);
     }
 }

@@ -24,8 +24,7 @@ namespace DevExpress.XtraTab
 
     public class XtraTabPage : TabPage
     {
-        public XtraTabPage() { Appearance = new PageAppearance(this); UseVisualStyleBackColor = true; }
-        public XtraTabPage(string text) : this() { Text = text; }
+        public XtraTabPage(string text) { Text = text; Appearance = new PageAppearance(this); UseVisualStyleBackColor = true; }
         public PageAppearance Appearance { get; }
     }
 
@@ -44,15 +43,8 @@ namespace DevExpress.XtraTab
         internal XtraTabPageCollection(TabControl.TabPageCollection pages) { this.pages = pages; }
         public int Count => pages.Count;
         public XtraTabPage this[int index] => (XtraTabPage)pages[index];
-        public XtraTabPage Add(string text) { var p = new XtraTabPage(text); pages.Add(p); return p; }
         public void Add(XtraTabPage page) => pages.Add(page);
-        public void AddRange(XtraTabPage[] pages) { foreach (var p in pages) Add(p); }
-        public void Insert(int index, XtraTabPage page) => pages.Insert(index, page);
-        public void Remove(XtraTabPage page) => pages.Remove(page);
-        public void RemoveAt(int index) => pages.RemoveAt(index);
         public void Clear() => pages.Clear();
-        public bool Contains(XtraTabPage page) => pages.Contains(page);
-        public int IndexOf(XtraTabPage page) => pages.IndexOf(page);
         public IEnumerator<XtraTabPage> GetEnumerator() => pages.OfType<XtraTabPage>().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
