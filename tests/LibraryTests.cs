@@ -33,7 +33,7 @@ namespace evveLin.Tests
             UI.Click(frm, item);
         }
 
-        static void TypeCell(DataGridView grid, int column, string text)
+        internal static void TypeCell(DataGridView grid, int column, string text)
         {
             grid.CurrentCell = grid.Rows[grid.Rows.Count - 1].Cells[column];
             grid.BeginEdit(true);
@@ -82,6 +82,10 @@ namespace evveLin.Tests
                     Type(frm, a[0], "2", "3");
                     Assert.Equal(a[2], Dump(a[1]));
                 }
+                int shown = 0;
+                UI.AnswerMessageBox("OK", t => UI.AnswerMessageBox("OK", u => shown = 2));
+                Type(frm, "bbiRebarSizes", "abc");
+                Assert.Equal("2:1,2,;2,3,", shown + ":" + Dump("LibRebarSizes"));
             });
         }
 

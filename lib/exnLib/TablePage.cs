@@ -48,9 +48,10 @@ namespace exnLib
 
         public GridControl Grid { get { return m_Grid; } }
 
-        /// <summary>Reads the rows again from the store.</summary>
+        /// <summary>Reads the rows again from the store; an edit in the grid, even one it refused, is dropped.</summary>
         public void Reload()
         {
+            m_Grid.CancelEdit();
             Table = m_Datastore.CreateAndLoadDatatable(m_Table, m_Sql, m_Args);
             Table.TableNewRow += (s, e) =>
             {
@@ -61,10 +62,10 @@ namespace exnLib
             m_Grid.DataSource = Table;
         }
 
-        /// <summary>Writes the added, changed and deleted rows to the store.</summary>
+        /// <summary>Writes the added, changed and deleted rows to the store; nothing while a cell holds a value it cannot take.</summary>
         public void Save()
         {
-            m_Grid.EndEdit();
+            if (!m_Grid.EndEdit()) return;
             BindingContext[Table].EndCurrentEdit();
             m_Datastore.SaveDatatable(Table, m_Table);
             Table.AcceptChanges();
