@@ -185,7 +185,7 @@ namespace exnProjectUI
                 if (table == "Measurements")
                 {
                     page.Defaults["IsRebar"] = 0;
-                    // The WBS item is shown and typed as its code; the codes are read again with the rows.
+                    // The WBS item is shown and typed as its code (one no item has is refused); the codes are read again with the rows.
                     DataTable codes = WBSCodes();
                     void ToWBSGID(object s, DataColumnChangeEventArgs e)
                     {
@@ -193,6 +193,8 @@ namespace exnProjectUI
                         codes = WBSCodes();
                         object gid = codes.Rows.Cast<DataRow>().Where(r => r["Code"].Equals(e.ProposedValue)).Select(r => r["WBSGID"]).FirstOrDefault();
                         if (gid != null) e.ProposedValue = gid;
+                        else if (e.ProposedValue != DBNull.Value && !codes.Rows.Cast<DataRow>().Any(r => r["WBSGID"].Equals(e.ProposedValue)))
+                            ilLIB.MessageException(string.Format(R.RsrcMngr.GetStrRsrc("UnknownWBSCode"), e.ProposedValue));
                     }
                     page.Table.ColumnChanging += ToWBSGID;
                     page.Grid.DataBindingComplete += (s, e) =>
