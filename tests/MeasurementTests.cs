@@ -61,6 +61,25 @@ namespace evveLin.Tests
         }
 
         [Fact]
+        public void UnknownWBSCodeIsRefusedAndUnnamedParameterSkipped()
+        {
+            Run(frm =>
+            {
+                ProjectTests.New(frm, "Refuse");
+                UI.Click(frm, "bbiProjectMeasurementParameters");
+                Enter(frm, "ProjDFPs", new object[] { "L", 2.5 }, new object[] { "H", 3 }, new object[] { DBNull.Value, 7 });
+                TablePage m = Enter(frm, "Measurements", new object[] { DBNull.Value, "A", "L*H" }, new object[] { DBNull.Value, "B", "12.5" });
+                frm.ViewsContainer.SelectedTabPage = m.Parent as DevExpress.XtraTab.XtraTabPage;
+                string seen = null;
+                UI.AnswerMessageBox("OK", t => UI.AnswerMessageBox("OK", u => seen = u));
+                LibraryTests.TypeCell(m.Grid, 2, "99.99");
+                m.Save();
+                UI.Click(frm, "bbiCalculate");
+                Assert.Equal("No WBS item has the code 99.99.|7.5|12.5", seen + "|" + string.Join("|", m.Table.Select("", "Description").Select(r => r["Quantity"] + "" + r["WBSGID"])));
+            });
+        }
+
+        [Fact]
         public void DrawingsManagementShowsTheProjectsDrawingsPage()
         {
             Run(frm =>

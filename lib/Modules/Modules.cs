@@ -29,7 +29,7 @@ namespace exnMsrmntsBase
             Datastore ds = m_Proj.Services.ProjectsHostServices.Datastore;
             string gid = m_Proj.ProjGID.ToString();
             DataRow[] dfps = ds.CreateAndLoadDatatable("ProjDFPs", "Select Name, Value From ProjDFPs Where ProjGID = @p0", gid)
-                .Rows.Cast<DataRow>().OrderByDescending(d => d["Name"].ToString().Length).ToArray();
+                .Rows.Cast<DataRow>().Where(d => d["Name"].ToString().Trim() != "").OrderByDescending(d => d["Name"].ToString().Length).ToArray();
             DataTable rows = ds.CreateAndLoadDatatable("Measurements", "Select MsrmntGID, Description, Formula From Measurements Where ProjGID = @p0 And IsRebar "
                 + (p.CalcMode == MsrmntsCalcMode.Rebars ? "= 1" : "<> 1") + (p.IsRecalc ? "" : " And Quantity Is Null"), gid);
             int n = 0;
