@@ -204,7 +204,7 @@ namespace exnProjectUI
                         ilLIB.MsgBoxRsrc(ops.RebarSelectWBSMsg);
                         return false;
                     };
-                    // The WBS item is shown and typed as its code (one no item has is refused); the codes are read again with the rows.
+                    // The WBS item is shown and typed as its code (one no item has is refused, but for the new rows' group); the codes are read again with the rows.
                     DataTable codes = WBSCodes();
                     void ToWBSGID(object s, DataColumnChangeEventArgs e)
                     {
@@ -212,7 +212,8 @@ namespace exnProjectUI
                         codes = WBSCodes();
                         object gid = codes.Rows.Cast<DataRow>().Where(r => r["Code"].Equals(e.ProposedValue)).Select(r => r["WBSGID"]).FirstOrDefault();
                         if (gid != null) e.ProposedValue = gid;
-                        else if (e.ProposedValue != DBNull.Value && !codes.Rows.Cast<DataRow>().Any(r => r["WBSGID"].Equals(e.ProposedValue)))
+                        else if (e.ProposedValue != DBNull.Value && !e.ProposedValue.Equals(ops.RebarElmntNewWBSId.ToString())
+                            && !codes.Rows.Cast<DataRow>().Any(r => r["WBSGID"].Equals(e.ProposedValue)))
                             ilLIB.MessageException(string.Format(R.RsrcMngr.GetStrRsrc("UnknownWBSCode"), e.ProposedValue));
                     }
                     page.Table.ColumnChanging += ToWBSGID;
