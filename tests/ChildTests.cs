@@ -40,21 +40,7 @@ namespace evveLin.Tests
         }
 
         [Fact]
-        public void UndockedClientIsSetUpStandAloneAndExitClosesIt()
-        {
-            string[] sent = Run("TryToDock=1;EnableExit=1", frm =>
-            {
-                frm.HandleClientMessage(6, "0");
-                Assert.Equal(FormBorderStyle.Sizable, frm.FormBorderStyle);
-                UI.Click(frm, "bbiExit");
-                Assert.True(frm.IsDisposed || !frm.Visible);
-            });
-            Assert.DoesNotContain(sent, l => l.StartsWith("7\t"));
-            Assert.Equal("8\t", sent.Last());
-        }
-
-        [Fact]
-        public void DockedExitAsksHostToCloseClient()
+        public void ExitClosesUndockedClientAndAsksHostToCloseDockedOne()
         {
             string[] sent = Run("TryToDock=1;EnableExit=1", frm =>
             {
@@ -63,6 +49,15 @@ namespace evveLin.Tests
                 Assert.True(frm.Visible);
             });
             Assert.Contains("7\t", sent);
+            sent = Run("TryToDock=1;EnableExit=1", frm =>
+            {
+                frm.HandleClientMessage(6, "0");
+                Assert.Equal(FormBorderStyle.Sizable, frm.FormBorderStyle);
+                UI.Click(frm, "bbiExit");
+                Assert.True(frm.IsDisposed || !frm.Visible);
+            });
+            Assert.DoesNotContain(sent, l => l.StartsWith("7\t"));
+            Assert.Equal("8\t", sent.Last());
         }
 
         [Fact]

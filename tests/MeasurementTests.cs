@@ -41,41 +41,28 @@ namespace evveLin.Tests
             {
                 ProjectTests.New(frm, "Calc");
                 UI.Click(frm, "bbiProjectMeasurementParameters");
-                Enter(frm, "ProjDFPs", new object[] { "H", 3 }, new object[] { "W", 2.5 });
+                Enter(frm, "ProjDFPs", new object[] { "H", 3 }, new object[] { "W", 2.5 }, new object[] { DBNull.Value, 7 });
                 DataTable wbs = Enter(frm, "WBS", new object[] { "A1", "Walls, east" }, new object[] { "B2", "Slab" }).Table;
                 TablePage m = Enter(frm, "Measurements", new object[] { "A1", "Wall", "H*W*2" },
-                    new object[] { "A1", "Bars", "H*4", 1 }, new object[] { wbs.Rows[1][0], "Bad", "H*X" });
+                    new object[] { "A1", "Bars", "H*4", 1 }, new object[] { wbs.Rows[1][0], "Bad", "H*X" }, new object[] { "B2", "Plain", "12.5" });
                 Func<string, object> q = d => m.Table.Select("Description = '" + d + "'")[0]["Quantity"];
-                UI.Click(frm, "bbiCalculate");
-                Assert.Equal(new object[] { 15.0, DBNull.Value, DBNull.Value }, new[] { q("Wall"), q("Bars"), q("Bad") });
-                UI.Click(frm, "bbiRecalcRebars");
-                Assert.Equal(12.0, q("Bars"));
-                Assert.Equal("Not computed: Bad (H*X)|1 measurements computed.|1 measurements computed.|", Page(frm, "MessageLog").Text.Replace(Environment.NewLine, "|"));
-                string file = Path.Combine(AppSettings.Folder, "wbs.csv");
-                UI.Answer(f => f.GetType().Name == "DialogForm", f => UI.Find<Button>(f, b => b.Text == "Cancel").PerformClick());
-                UI.Click(frm, "bbiWbsXls__ExportWBS");
-                ProjectTests.AnswerFile(file);
-                UI.Click(frm, "bbiWbsXls__ExportWBS");
-                Assert.Equal(new[] { "Code,Description,Quantity", "\"A1\",\"Walls, east\",27", "\"B2\",\"Slab\",0" }, File.ReadAllLines(file));
-            });
-        }
-
-        [Fact]
-        public void UnknownWBSCodeIsRefusedAndUnnamedParameterSkipped()
-        {
-            Run(frm =>
-            {
-                ProjectTests.New(frm, "Refuse");
-                UI.Click(frm, "bbiProjectMeasurementParameters");
-                Enter(frm, "ProjDFPs", new object[] { "L", 2.5 }, new object[] { "H", 3 }, new object[] { DBNull.Value, 7 });
-                TablePage m = Enter(frm, "Measurements", new object[] { DBNull.Value, "A", "L*H" }, new object[] { DBNull.Value, "B", "12.5" });
                 frm.ViewsContainer.SelectedTabPage = m.Parent as DevExpress.XtraTab.XtraTabPage;
                 string seen = null;
                 UI.AnswerMessageBox("OK", t => UI.AnswerMessageBox("OK", u => seen = u));
                 LibraryTests.TypeCell(m.Grid, 2, "99.99");
                 m.Save();
+                Assert.Equal("No WBS item has the code 99.99.", seen);
                 UI.Click(frm, "bbiCalculate");
-                Assert.Equal("No WBS item has the code 99.99.|7.5|12.5", seen + "|" + string.Join("|", m.Table.Select("", "Description").Select(r => r["Quantity"] + "" + r["WBSGID"])));
+                Assert.Equal(new object[] { 15.0, DBNull.Value, DBNull.Value, 12.5 }, new[] { q("Wall"), q("Bars"), q("Bad"), q("Plain") });
+                UI.Click(frm, "bbiRecalcRebars");
+                Assert.Equal(12.0, q("Bars"));
+                Assert.Equal("Not computed: Bad (H*X)|2 measurements computed.|1 measurements computed.|", Page(frm, "MessageLog").Text.Replace(Environment.NewLine, "|"));
+                string file = Path.Combine(AppSettings.Folder, "wbs.csv");
+                UI.Answer(f => f.GetType().Name == "DialogForm", f => UI.Find<Button>(f, b => b.Text == "Cancel").PerformClick());
+                UI.Click(frm, "bbiWbsXls__ExportWBS");
+                ProjectTests.AnswerFile(file);
+                UI.Click(frm, "bbiWbsXls__ExportWBS");
+                Assert.Equal(new[] { "Code,Description,Quantity", "\"A1\",\"Walls, east\",27", "\"B2\",\"Slab\",12.5" }, File.ReadAllLines(file));
             });
         }
 

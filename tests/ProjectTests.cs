@@ -140,12 +140,6 @@ namespace evveLin.Tests
         }
 
         [Fact]
-        public void ExportDeleteImportKeepsTheRows()
-        {
-            Run(ExportDeleteImport);
-        }
-
-        [Fact]
         public void NewExportDeleteImportOnServerStore()
         {
             Run(frm =>

@@ -29,6 +29,11 @@ namespace evveLin.Tests
                 Assert.Equal(BarItemVisibility.Always, UI.Item(frm, "bbiAbout").Visibility);
                 Assert.True(string.IsNullOrEmpty(UI.Item(frm, "BarCurrentModule").Caption));
                 Assert.Same(MainOps.MainFrmOperations, GetMainForm());
+                Assert.Equal(BarItemVisibility.Never, UI.Item(frm, "bbiImport__Project").Visibility);
+                Assert.Equal(BarItemVisibility.Never, UI.Item(frm, "bbiExport__Project").Visibility);
+                Assert.Equal(BarItemVisibility.Always, UI.Item(frm, "bbiSpecifyDB").Visibility);
+                Assert.Equal(BarItemVisibility.Never, UI.Item(frm, "bbiTest").Visibility);
+                Assert.True(UI.Item(frm, "bbiUsers").Enabled);
             });
         }
 
@@ -37,20 +42,6 @@ namespace evveLin.Tests
             ApplicationNotificationMessage msg = new ApplicationNotificationMessage(ApplicationNotificationCode.GetMainForm, null);
             ILVSLib.Notifications.NotificationsManager.SendNotification(msg);
             return msg.RetData;
-        }
-
-        [Fact]
-        public void ButtonRulesFollowStoreAndProject()
-        {
-            UI.Run(() =>
-            {
-                EvveLinRBFrm frm = UI.StartProgram();
-                Assert.Equal(BarItemVisibility.Never, UI.Item(frm, "bbiImport__Project").Visibility);
-                Assert.Equal(BarItemVisibility.Never, UI.Item(frm, "bbiExport__Project").Visibility);
-                Assert.Equal(BarItemVisibility.Always, UI.Item(frm, "bbiSpecifyDB").Visibility);
-                Assert.Equal(BarItemVisibility.Never, UI.Item(frm, "bbiTest").Visibility);
-                Assert.True(UI.Item(frm, "bbiUsers").Enabled);
-            });
         }
 
         [Fact]
