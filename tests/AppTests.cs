@@ -19,16 +19,6 @@ namespace evveLin.Tests
     {
         static string Str(string key) { return ilStandardLIB.RsrcMngr.GetStrRsrc(key); }
 
-        /// <summary>Answers the next file dialog: types fileName, then clicks button.</summary>
-        static void AnswerFileDialog(string fileName, string button)
-        {
-            UI.Answer(f => f.GetType().Name == "DialogForm", f =>
-            {
-                UI.Find<ComboBox>(f, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
-                UI.Find<Button>(f, b => b.Text.Replace("&", "") == button).PerformClick();
-            });
-        }
-
         [Fact]
         public void SelectLanguageSavesItForTheNextStart()
         {
@@ -53,12 +43,7 @@ namespace evveLin.Tests
             UI.Run(() =>
             {
                 EvveLinRBFrm frm = UI.StartProgram();
-                ToolStripMenuItem sub = UI.Find<MenuStrip>(frm, m => true).Items.Cast<ToolStripMenuItem>().SelectMany(p => p.DropDownItems.OfType<ToolStripMenuItem>())
-                    .First(v => (v.Tag as BarItemLink)?.Item.Name == "bbiAppearance");
-                ((ToolStripMenuItem)sub.OwnerItem).ShowDropDown();
-                sub.ShowDropDown();
-                Assert.Equal(new[] { "Gray", "Dark gray", "Black", "Colorful", "Basic" }, sub.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
-                sub.DropDownItems[2].PerformClick();
+                Assert.Equal("Gray|Dark gray|Black|Colorful|Basic", UI.Menu(frm, "bbiAppearance", "Black"));
                 Assert.Equal(Color.FromArgb(38, 38, 38), frm.BackColor);
                 frm.Close();
                 AppSettings.Reload();
@@ -102,12 +87,12 @@ namespace evveLin.Tests
                 UI.Answer<UsersFrm>(f => { fail(() => UI.Find<SimpleButton>(f, "sbDelete").PerformClick()); f.Close(); });
                 UI.Click(frm, "bbiUsers");
                 Assert.False(File.Exists(ilLIB.LogFileName));
-                AnswerFileDialog(bad, "Open");
+                UI.AnswerFile(bad);
                 fail(() => UI.Click(frm, "bbiLibraryImport"));
-                AnswerFileDialog(copy, "Cancel");
+                UI.AnswerFile(null);
                 UI.Click(frm, "bbiExportExnLog");
                 Assert.False(File.Exists(copy));
-                AnswerFileDialog(copy, "Save");
+                UI.AnswerFile(copy);
                 UI.AnswerMessageBox("OK", seen.Add);
                 UI.Click(frm, "bbiExportExnLog");
                 Assert.Equal(new[] { Str("AdminCannotBeDeleted"), "Data at the root level is invalid. Line 1, position 1.", Str("LogFileExported") }, seen);

@@ -58,17 +58,6 @@ namespace evveLin.Tests
             });
         }
 
-        /// <summary>Answers the next file dialog with path, or cancels it (null).</summary>
-        static void ChooseFile(string path)
-        {
-            UI.Answer(f => f.GetType().Name == "DialogForm", f =>
-            {
-                if (path != null)
-                    UI.Find<ComboBox>(f, c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-                ((Button)(path == null ? f.CancelButton : f.AcceptButton)).PerformClick();
-            });
-        }
-
         [Fact]
         public void EachLibraryTableItemEditsItsTableWithNextKeys()
         {
@@ -141,7 +130,7 @@ namespace evveLin.Tests
                 Type(frm, "bbiLibShapes", "s");
                 string before = Dump("LibParams", "LibRebarSizes"), file = Path.Combine(AppSettings.Folder, "lib.xml"), seen = null;
                 Tick("LibParams", "LibRebarSizes");
-                ChooseFile(file);
+                UI.AnswerFile(file);
                 UI.AnswerMessageBox("OK", t => seen = t);
                 UI.Click(frm, "bbiLibraryExport");
                 Assert.Equal("The export has finished.", seen);
@@ -158,10 +147,10 @@ namespace evveLin.Tests
                 UI.Click(frm, "bbiLibraryClear");
                 Assert.Equal("||1,s,", Dump("LibParams", "LibRebarSizes", "LibShapes"));
 
-                ChooseFile(null);
+                UI.AnswerFile(null);
                 UI.Click(frm, "bbiLibraryImport");
                 Tick("LibParams", "LibRebarSizes");
-                ChooseFile(file);
+                UI.AnswerFile(file);
                 UI.AnswerMessageBox("OK", t => seen = t);
                 UI.Click(frm, "bbiLibraryImport");
                 Assert.Equal("The import has finished.", seen);
@@ -171,7 +160,7 @@ namespace evveLin.Tests
                 data.Tables[1].Clear();
                 data.WriteXml(file, XmlWriteMode.WriteSchema);
                 Tick("LibRebarSizes");
-                ChooseFile(file);
+                UI.AnswerFile(file);
                 UI.AnswerMessageBox();
                 UI.Click(frm, "bbiLibraryImport");
                 Assert.Equal(before.Split('|')[0] + "|", Dump("LibParams", "LibRebarSizes"));

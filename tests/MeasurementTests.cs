@@ -58,9 +58,9 @@ namespace evveLin.Tests
                 Assert.Equal(12.0, q("Bars"));
                 Assert.Equal("Not computed: Bad (H*X)|2 measurements computed.|1 measurements computed.|", Page(frm, "MessageLog").Text.Replace(Environment.NewLine, "|"));
                 string file = Path.Combine(AppSettings.Folder, "wbs.csv");
-                UI.Answer(f => f.GetType().Name == "DialogForm", f => UI.Find<Button>(f, b => b.Text == "Cancel").PerformClick());
+                UI.AnswerFile(null);
                 UI.Click(frm, "bbiWbsXls__ExportWBS");
-                ProjectTests.AnswerFile(file);
+                UI.AnswerFile(file);
                 UI.Click(frm, "bbiWbsXls__ExportWBS");
                 Assert.Equal(new[] { "Code,Description,Quantity", "\"A1\",\"Walls, east\",27", "\"B2\",\"Slab\",12.5" }, File.ReadAllLines(file));
             });

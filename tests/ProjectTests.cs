@@ -50,15 +50,6 @@ namespace evveLin.Tests
             return Proj.ProjGID;
         }
 
-        internal static void AnswerFile(string path)
-        {
-            UI.Answer(f => f.GetType().Name == "DialogForm", f =>
-            {
-                f.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("*")).Text = path;
-                UI.Find<Button>(f, b => b.Text == "Save" || b.Text == "Open").PerformClick();
-            });
-        }
-
         [Fact]
         public void NewOpensTheProjectAndCancelLeavesNone()
         {
@@ -122,16 +113,16 @@ namespace evveLin.Tests
             Guid id = New(frm, "Trip");
             Exec("Insert Into ProjDFPs (DFPGID, ProjGID, Name, Value) Values ('d', @p0, 'L', 2.5)", id);
             string file = Path.Combine(AppSettings.Folder, "trip.xml"), seen = null;
-            AnswerFile(file);
+            UI.AnswerFile(file);
             UI.Click(frm, "bbiExport__Project");
-            AnswerFile(file);
+            UI.AnswerFile(file);
             Assert.IsType<MessageException>(Assert.Throws<TargetInvocationException>(() => UI.Click(frm, "bbiImport__Project")).InnerException);
             Answer("", "", "Trip");
             UI.AnswerMessageBox("Yes");
             MainOps.MainFrmOperations.CloseProject();
             UI.Click(frm, "bbiDeleteX__Project");
             Assert.Empty(Rows("ProjDFPs").Rows);
-            AnswerFile(file);
+            UI.AnswerFile(file);
             UI.AnswerMessageBox("OK", t => seen = t);
             UI.Click(frm, "bbiImport__Project");
             Assert.Equal("The project has been imported.", seen);

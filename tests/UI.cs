@@ -97,6 +97,30 @@ namespace evveLin.Tests
             });
         }
 
+        /// <summary>Opens the sub item's menu, clicks the entry click; the entries ("-": divider).</summary>
+        public static string Menu(EvveLinRBFrm frm, string name, string click = null)
+        {
+            ToolStripMenuItem sub = Find<MenuStrip>(frm, m => true).Items.Cast<ToolStripMenuItem>().SelectMany(p => p.DropDownItems.OfType<ToolStripMenuItem>())
+                .First(v => (v.Tag as BarItemLink)?.Item.Name == name);
+            ((ToolStripMenuItem)sub.OwnerItem).ShowDropDown();
+            sub.ShowDropDown();
+            ToolStripItem[] items = sub.DropDownItems.Cast<ToolStripItem>().ToArray();
+            if (click != null) items.First(i => i.Text == click).PerformClick();
+            Pump(100);
+            return string.Join("|", items.Select(i => i is ToolStripSeparator ? "-" : i.Text));
+        }
+
+        /// <summary>Answers the next file dialog with path, or cancels it (null).</summary>
+        public static void AnswerFile(string path)
+        {
+            Answer(f => f.GetType().Name == "DialogForm", f =>
+            {
+                if (path != null)
+                    Find<ComboBox>(f, c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                ((Button)(path == null ? f.CancelButton : f.AcceptButton)).PerformClick();
+            });
+        }
+
         /// <summary>The text of a message box.</summary>
         public static string MessageText(Form messageBox)
         {

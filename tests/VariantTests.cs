@@ -46,32 +46,7 @@ namespace evveLin.Tests
             finally { LicenseController.Init(); }
         }
 
-        static void AnswerNew(string title)
-        {
-            UI.Answer<exnProjectUI.ProjectFrm>(f => { f.teTitle.Text = title; UI.Find<SimpleButton>(f, "sbOK").PerformClick(); });
-        }
 
-        static void AnswerFile(string path)
-        {
-            UI.Answer(f => f.GetType().Name == "DialogForm", f =>
-            {
-                f.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("*")).Text = path;
-                UI.Find<Button>(f, b => b.Text == "Save" || b.Text == "Open").PerformClick();
-            });
-        }
-
-        /// <summary>Opens the sub item's menu, clicks the entry click; the entries ("-": divider).</summary>
-        static string Menu(EvveLinRBFrm frm, string name, string click = null)
-        {
-            ToolStripMenuItem sub = UI.Find<MenuStrip>(frm, m => true).Items.Cast<ToolStripMenuItem>().SelectMany(p => p.DropDownItems.OfType<ToolStripMenuItem>())
-                .First(v => (v.Tag as BarItemLink)?.Item.Name == name);
-            ((ToolStripMenuItem)sub.OwnerItem).ShowDropDown();
-            sub.ShowDropDown();
-            ToolStripItem[] items = sub.DropDownItems.Cast<ToolStripItem>().ToArray();
-            if (click != null) items.First(i => i.Text == click).PerformClick();
-            UI.Pump(100);
-            return string.Join("|", items.Select(i => i is ToolStripSeparator ? "-" : i.Text));
-        }
 
         static DatastoreSpec Server(string db)
         {
@@ -99,16 +74,16 @@ namespace evveLin.Tests
                     Assert.True(AppSettings.Datastore == 2 && frm.Text == "evveLin (Database=:) (User=admin)");
                     Assert.Equal(new Size(480, 300), frm.PictureEdit.Image.Size);
                     Assert.Equal(BarItemVisibility.Always, UI.Item(frm, "bbiExportTendering").Visibility);
-                    Assert.Equal("SDF files|" + db + "|-|localhost", Menu(frm, "bbiOpenProject"));
-                    AnswerNew("Local");
-                    Assert.Equal("SDF files|-|localhost", Menu(frm, "bbiNewProject", "SDF files"));
+                    Assert.Equal("SDF files|" + db + "|-|localhost", UI.Menu(frm, "bbiOpenProject"));
+                    ProjectTests.Answer("Local");
+                    Assert.Equal("SDF files|-|localhost", UI.Menu(frm, "bbiNewProject", "SDF files"));
                     AppSettings.Reload();
                     Assert.Equal(db + "|/gone.db", AppSettings.RecentProjectFiles);
                     UI.Answer<SignInFrm>(f => { UI.Find<TextEdit>(f, "teUser").Text = "admin"; UI.Find<SimpleButton>(f, "sbOK").PerformClick(); });
-                    AnswerNew("Remote");
-                    Menu(frm, "bbiNewProject", "localhost");
+                    ProjectTests.Answer("Remote");
+                    UI.Menu(frm, "bbiNewProject", "localhost");
                     Assert.True(srv.IsSame(Services.ExnDataStores.Proj) && Ops.Proj.ProjectData.Rows[0]["ProjTitle"].Equals("Remote"));
-                    Menu(frm, "bbiOpenProject", db);
+                    UI.Menu(frm, "bbiOpenProject", db);
                     Assert.True(Services.ExnDataStores.Proj.IsSingleUser && Ops.Proj.ProjectData.Rows[0]["ProjTitle"].Equals("Local"));
                 });
             }
@@ -127,32 +102,32 @@ namespace evveLin.Tests
             Run(() =>
             {
                 EvveLinRBFrm frm = Start(Product.MuM);
-                AnswerNew("Alpha");
+                ProjectTests.Answer("Alpha");
                 Ops.NewProject();
-                AnswerNew("W");
+                ProjectTests.Answer("W");
                 Ops.NewProject();
                 string file = Path.Combine(AppSettings.Folder, "wbs.xml"), temp = Path.Combine(Path.GetTempPath(), "evveLin.mum"), seen = null;
                 File.WriteAllText(file, "<WBS><Item Code='A' Description='a'/><Item Code='B' Description='b'/></WBS>");
                 Directory.CreateDirectory(temp);
                 IProjectDomainExt before = Ops.Proj;
-                AnswerFile(file);
+                UI.AnswerFile(file);
                 UI.Click(frm, "bbiImport__MuMWBS");
                 Assert.Equal("A:a,B:b", Wbs());
                 Assert.True(Ops.Proj != before && Ops.Proj.ProjGID == before.ProjGID && !Directory.Exists(temp)); // reopened
                 File.WriteAllText(file, "<WBS><Item Code='A' Description='a2'/></WBS>");
-                AnswerFile(file);
+                UI.AnswerFile(file);
                 UI.AnswerMessageBox("OK", t => seen = t);
                 UI.Click(frm, "bbiImport__MuMWBS");
                 Assert.Equal("Nothing to do: the project is up to date.", seen);
                 ProjectTests.Answer("", "", "W");
-                Menu(frm, "bbiOpenProject", "SDF files");
-                AnswerFile(file);
+                UI.Menu(frm, "bbiOpenProject", "SDF files");
+                UI.AnswerFile(file);
                 UI.Click(frm, "bbiRefresh__MuMWBS");
                 Assert.Equal("A:a2,B:b", Wbs());
                 Assert.Equal(before.ProjGID, Ops.Proj.ProjGID);
                 Store.ExecuteNonQuery("Insert Into Measurements (MsrmntGID, ProjGID, WBSGID, Formula, IsRebar, Quantity) Values ('m1', @p0, @p1, '2', 0, 2), ('m2', @p0, @p1, '3', 1, 3)",
                     Ops.Proj.ProjGID.ToString(), Store.CreateAndLoadDatatable("W", "Select WBSGID From WBS Where Code = 'A'").Rows[0][0]);
-                AnswerFile(file = file + ".out");
+                UI.AnswerFile(file = file + ".out");
                 UI.Click(frm, "bbiExportTendering");
                 Assert.Equal(5, (double)XElement.Load(file).Elements("Item").Single(e => (string)e.Attribute("Code") == "A").Attribute("Quantity"));
             });
@@ -162,7 +137,7 @@ namespace evveLin.Tests
         static string Tabs(Product product, string param, Action<TablePage> then = null)
         {
             EvveLinRBFrm frm = Start(product, param);
-            AnswerNew("P");
+            ProjectTests.Answer("P");
             Ops.NewProject();
             string tabs = string.Join(",", frm.ViewsContainer.TabPages.Select(t => t.Name));
             then?.Invoke((TablePage)frm.ViewsContainer.TabPages.First(t => t.Name == "Measurements").Controls[0]);
