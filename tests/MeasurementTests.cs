@@ -63,6 +63,13 @@ namespace evveLin.Tests
                 UI.AnswerFile(file);
                 UI.Click(frm, "bbiWbsXls__ExportWBS");
                 Assert.Equal(new[] { "Code,Description,Quantity", "\"A1\",\"Walls, east\",27", "\"B2\",\"Slab\",12.5" }, File.ReadAllLines(file));
+                seen = null;
+                UI.AnswerMessageBox("OK", u => seen = u);
+                LibraryTests.TypeCell(m.Grid, 6, "");
+                Assert.Null(seen);
+                LibraryTests.TypeCell(m.Grid, 2, "");
+                m.Save();
+                Assert.Equal(new[] { null, DBNull.Value, DBNull.Value }, new[] { seen, q("Plain"), m.Table.Select("Description = 'Plain'")[0]["WBSGID"] });
             });
         }
 

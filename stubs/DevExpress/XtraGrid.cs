@@ -1,6 +1,7 @@
 // Stand-in for DevExpress WinForms (commercial, not served), written for evveLin:
 // DevExpress.XtraGrid - a grid that edits its DataSource (for example a DataTable).
 using System;
+using System.ComponentModel;
 using System.Windows.Forms;
 
 namespace DevExpress.XtraGrid
@@ -24,6 +25,22 @@ namespace DevExpress.XtraGrid
         {
             base.OnDataError(false, e);
             if (!m_Leaving) MessageBox.Show(FindForm(), e.Exception.Message);
+        }
+
+        /// <summary>The text columns the grid makes store an emptied cell as no value (DBNull), as the grid stood in for does.</summary>
+        protected override void OnColumnAdded(DataGridViewColumnEventArgs e)
+        {
+            if (e.Column is DataGridViewTextBoxColumn && e.Column.CellTemplate.GetType() == typeof(DataGridViewTextBoxCell)) e.Column.CellTemplate = new EmptyIsNullCell();
+            base.OnColumnAdded(e);
+        }
+
+        /// <summary>Mono's grid parses an emptied cell as "" (its CommitEdit raises no CellParsing and ignores the style's NullValue).</summary>
+        class EmptyIsNullCell : DataGridViewTextBoxCell
+        {
+            public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+            {
+                return "".Equals(formattedValue) ? DBNull.Value : base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
+            }
         }
     }
 }
