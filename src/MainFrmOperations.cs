@@ -503,9 +503,9 @@ namespace evveLin
         }
         public void AfterLoad()
         {
-            // Exits when sign-in fails. Application.Exit does not return early, so the auto-open
-            // block below still runs.
-            if (!(UserIsLogged = SignInFrm.SignIn(MainFrm)))Application.Exit();
+            // Exits when sign-in fails, and returns so that no project is opened for a user who
+            // did not sign in.
+            if (!(UserIsLogged = SignInFrm.SignIn(MainFrm))) { Application.Exit(); return; }
             else
             {
                 ILVSLib.Notify.SetButtons(Proj == null? Guid.Empty : Proj.ProjGID);

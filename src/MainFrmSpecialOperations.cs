@@ -93,9 +93,11 @@ namespace evveLin
             // project closed only on a confirmed close.
             e.Cancel = !m_MainFrmOps.ClosingMainForm(false);
             if (!e.Cancel)
+            {
                 CloseEvveLinFrm(true);
-            // The notification client is removed even when the close is cancelled.
-            NotificationsManager.RemoveNotificationClient(m_MainFrmOps as INotificationClient);
+                // The notification client is removed only on a confirmed close; a cancelled close keeps it.
+                NotificationsManager.RemoveNotificationClient(m_MainFrmOps as INotificationClient);
+            }
         }
 
         protected virtual void CloseEvveLinFrm(bool saveLayout)

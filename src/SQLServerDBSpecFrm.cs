@@ -175,14 +175,14 @@ namespace evveLin
             if ((UserId == "" || Password == "") && !TrustedConnection)
                 ILVSLib.ilLIB.MessageExceptionRsrc("WrongUserData");
             bool cont = false;
+            // The connection is set from the server and login as typed now, so the existence check
+            // of the "existing" branch and GetAppMode read the chosen database, not the last list's.
+            ProjectsDatastore.SetConnectionString(SelectedDbConStr);
             if (rgSelectDBMode.SelectedIndex == 0)
                 cont = NewDatabase();
             else cont = ProjectsDatastore.DBExists(dbName);
             if (!cont) return;
 
-            // Sets the connection again because the "existing" branch never called NewDatabase.
-            // GetAppMode then reads the chosen database.
-            ProjectsDatastore.SetConnectionString(SelectedDbConStr);
             GetAppMode();
             if (TrustedConnection)
             AppSettings.ConnectionString = string.Format("Data Source={0};Initial catalog={1};Trusted_Connection=True", serverName, dbName);

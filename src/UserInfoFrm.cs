@@ -130,7 +130,7 @@ namespace evveLin
       {
         // New user
         ExnAppServices.InstanceServices.AppMngmntHostServices.UpdateUser(
-        string.Format(@"Insert Into alcAMUsers (UserGID,UserId,Name,Password,Modules) Values ('{0}','{1}','{2}','{3}','{4}')",
+        string.Format(@"Insert Into alcAMUsers (UserGID,UserId,Name,Password,Modules) Values ('{0}',N'{1}',N'{2}','{3}','{4}')",
         System.Guid.NewGuid().ToString(), teCode.Text.Trim().Replace("'", "''"), teName.Text.Trim().Replace("'", "''"), pwd.Replace("'", "''"), modules));
       }
       else

@@ -124,6 +124,12 @@ namespace evveLin.Tests
             UI.Answer<SQLServerDBSpecFrm>(f =>
             {
                 seen = new[] { "", "proj 01", existing, fresh }.Select(db => { FillSpec(f, 1, db == fresh ? "" : Pw, 0, db); return Refused(f); }).ToList();
+                // An existing database is checked with the login typed now, not the one its list was read with.
+                FillSpec(f, 1, Pw, 1, "");
+                Click(f, "sbGetDBs");
+                UI.Find<ComboBoxEdit>(f, "cbDatabases").SelectedItem = existing;
+                Fill(f, "teDBUserPassword", "bad");
+                Click(f, "sbOK");
                 Click(f, "sbCancel");
             });
             UI.Click(frm, "bbiSpecifyDB");

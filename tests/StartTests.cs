@@ -5,6 +5,7 @@ using DevExpress.XtraBars;
 using exnLib;
 using ILStandardLIB;
 using ILVSLib;
+using ILVSLib.Notifications;
 using ILVSLib.ilAppSettings;
 using Xunit;
 
@@ -44,6 +45,19 @@ namespace evveLin.Tests
             return msg.RetData;
         }
 
+        /// <summary>A part of the program that fails while the project closes.</summary>
+        class FailsOnClose : INotificationClient
+        {
+            public Guid NtfctnClientId { get { return Guid.Empty; } }
+            public Guid NtfctnGroupId { get { return Guid.Empty; } }
+            public NotificationClientClass NtfctnClass { get { return NotificationClientClass.eReserved; } }
+            public bool HandleNotification(INotificationMessage message)
+            {
+                if ((message as ProjectDomainNotificationMessage)?.Code == ProjectDomainNotificationCode.CloseProjectStart) throw new InvalidOperationException("fails");
+                return true;
+            }
+        }
+
         [Fact]
         public void ClosingSavesLayoutAndNextStartRestoresIt()
         {
@@ -53,6 +67,16 @@ namespace evveLin.Tests
                 frm.WindowState = FormWindowState.Normal;
                 frm.Bounds = new System.Drawing.Rectangle(40, 50, 700, 500);
                 UI.Pump();
+                // A close that fails and is not confirmed keeps the window, which still follows the program.
+                ProjectTests.New(frm, "Bridge");
+                FailsOnClose fails = new FailsOnClose();
+                NotificationsManager.AddNotificationClient(fails);
+                UI.AnswerMessageBox("OK", t => UI.AnswerMessageBox("No"));
+                frm.Close();
+                NotificationsManager.RemoveNotificationClient(fails);
+                ProjectTests.Answer("Tower");
+                UI.Click(frm, "bbiNewProject");
+                Assert.EndsWith(" (Tower)", frm.Text);
                 frm.Close();
                 UI.Pump();
                 AppSettings.Reload();
