@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Ribbon;
 using DevExpress.XtraEditors;
+using DevExpress.XtraTab;
 using exnLib;
 using ILStandardLIB;
 using ILVSLib;
@@ -55,7 +56,7 @@ namespace evveLin
         public RibbonControl rbn;
         readonly RibbonStatusBar m_StatusBar;
         readonly PictureEdit m_PictureEdit = new PictureEdit();
-        readonly toXtraTab m_ViewsContainer = new toXtraTab();
+        readonly XtraTabControl m_ViewsContainer = new XtraTabControl();
 
         protected IMainFrmOperations m_MainFrmOps { get { return MainOps.MainFrmOperations; } }
 
@@ -118,7 +119,7 @@ namespace evveLin
         public BarManager BarManager { get { return rbn.Manager; } }
         public IEnumerable<BarItem> BarItems { get { return rbn.Items; } }
         public PictureEdit PictureEdit { get { return m_PictureEdit; } }
-        public toXtraTab ViewsContainer { get { return m_ViewsContainer; } }
+        public XtraTabControl ViewsContainer { get { return m_ViewsContainer; } }
         public bool LayoutRestoredFromRegistry { get { return LayoutRestored; } }
 
         public virtual void SetFormCaption(string caption) { Text = caption; }

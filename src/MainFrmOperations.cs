@@ -104,7 +104,7 @@ namespace evveLin
         /// <summary>
         /// Tab for docking views.
         /// </summary>
-        public toXtraTab ViewsContainer { get { return MainFrm.ViewsContainer; } }
+        public XtraTabControl ViewsContainer { get { return MainFrm.ViewsContainer; } }
 
         /// <summary>Project data</summary>
         public IProjectDomainExt Proj { get { return m_Proj; } }

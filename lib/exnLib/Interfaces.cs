@@ -17,7 +17,7 @@ namespace exnLib
         BarManager BarManager { get; }
         IEnumerable<BarItem> BarItems { get; }
         PictureEdit PictureEdit { get; }
-        toXtraTab ViewsContainer { get; }
+        XtraTabControl ViewsContainer { get; }
         bool LayoutRestoredFromRegistry { get; }
         void SetFormCaption(string caption);
         void SetFormIcon(Icon icon);
@@ -31,7 +31,7 @@ namespace exnLib
         IMainFrm MainFrm { get; set; }
         IProjectDomainExt Proj { get; }
         IMainFrmSpecialOperations MainFrmSpecialOperations { get; set; }
-        toXtraTab ViewsContainer { get; }
+        XtraTabControl ViewsContainer { get; }
         bool IsDrawing { get; }
         bool UserIsLogged { get; set; }
         bool RebarEnableWBSItem { get; }
@@ -122,7 +122,7 @@ namespace exnLib
     /// <summary>The pages of an open project.</summary>
     public interface IProjectUI
     {
-        toXtraTab DocsContainer { get; }
+        XtraTabControl DocsContainer { get; }
         bool IsDrawing { get; }
         IModuleUI ActiveModule { get; }
         Control ActiveDocumentCtrl { get; }
@@ -148,9 +148,6 @@ namespace exnLib
     {
         void DoActivate();
     }
-
-    /// <summary>The views container of the main window.</summary>
-    public class toXtraTab : XtraTabControl { }
 
     /// <summary>The base of the program's actions.</summary>
     public abstract class exnBaseAction

@@ -241,7 +241,7 @@ namespace exnProjectUI
             return page;
         }
 
-        public toXtraTab DocsContainer { get { return MainOps.MainFrmOperations.ViewsContainer; } }
+        public XtraTabControl DocsContainer { get { return MainOps.MainFrmOperations.ViewsContainer; } }
         public bool IsDrawing { get { return false; } }
         public IModuleUI ActiveModule { get { return this; } }
         public lncModules ModuleSpec { get; private set; } = lncModules.exnModuleNone;
