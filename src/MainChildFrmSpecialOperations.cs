@@ -37,7 +37,7 @@ namespace evveLin
 
       // Sends the form handle as a decimal string so the host service can find and embed this
       // window.
-      AppSpec.ExnServiceSendMessage((int)ExnServiceMessages.NewProjectButtonClick,
+      AppSpec.ExnServiceSendMessage((int)ExnServiceMessages.ClientFormHandle,
         m_MainChildFrm.Handle.ToInt32().ToString());
     }
 

@@ -72,9 +72,9 @@ namespace evveLin
             SetBarSubItemGetData(BarMngrItem.ModuleSelect);
             SetBarSubItemGetData(BarMngrItem.AppStyleSelect);
 
-            DevExpress.XtraBars.BarItem bellExit = m_MainFrmOps.GetBarItem(BarMngrItem.File_Exit);
+            DevExpress.XtraBars.BarItem exitItem = m_MainFrmOps.GetBarItem(BarMngrItem.File_Exit);
 
-            if (bellExit == null)
+            if (exitItem == null)
                 return;
 
             // With work packages licensed and enabled, the item really exits. Otherwise it is
@@ -82,14 +82,14 @@ namespace evveLin
             // cases.
             if (LicenseController.FeatureSupported(LicenseController.WPs) && ilLIB.AppFlags.EnableWPs)
             {
-                bellExit.Caption = ilStandardLIB.RsrcMngr.GetStrRsrc("Exit");
-                bellExit.PaintStyle = BarItemPaintStyle.CaptionGlyph;
+                exitItem.Caption = ilStandardLIB.RsrcMngr.GetStrRsrc("Exit");
+                exitItem.PaintStyle = BarItemPaintStyle.CaptionGlyph;
             }
             else
-                bellExit.Caption = ilStandardLIB.RsrcMngr.GetStrRsrc("SaveMeasurements");
+                exitItem.Caption = ilStandardLIB.RsrcMngr.GetStrRsrc("SaveMeasurements");
 
             // The hint always mirrors whichever caption was chosen.
-            bellExit.Hint = bellExit.Caption;
+            exitItem.Hint = exitItem.Caption;
         }
 
         public void ItemClick(System.Object sender, DevExpress.XtraBars.ItemClickEventArgs e)
@@ -267,15 +267,15 @@ namespace evveLin
 
         private List<LibItem> GetLibItems(DataSet items)
         {
-            LibItems ypLibItems = new LibItems(items, false);
+            LibItems libItems = new LibItems(items, false);
 
-            using (SelLibItemsFrm dlg = new SelLibItemsFrm(ypLibItems.Items))
+            using (SelLibItemsFrm dlg = new SelLibItemsFrm(libItems.Items))
             {
                 if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    foreach (LibItem li in ypLibItems.Items)
+                    foreach (LibItem li in libItems.Items)
                         if (li.Selected)
-                            return ypLibItems.Items.ToList();
+                            return libItems.Items.ToList();
                 }
             }
             return null;
@@ -401,12 +401,12 @@ namespace evveLin
             // Server dialog. Cancelling that dialog aborts without touching the current spec.
             if (spec == null)
             {
-                using (SQLServerDBSpecFrm ysf = new SQLServerDBSpecFrm(!ExnAppServices.ExnDataStores.Proj.IsSingleUser))
+                using (SQLServerDBSpecFrm dbSpecFrm = new SQLServerDBSpecFrm(!ExnAppServices.ExnDataStores.Proj.IsSingleUser))
                 {
-                    if (ysf.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                    if (dbSpecFrm.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                         return;
 
-                    spec = ysf.GetDatastoreSpec();
+                    spec = dbSpecFrm.GetDatastoreSpec();
                 }
             }
 
@@ -427,9 +427,9 @@ namespace evveLin
 
         public void bbiUserEdit(System.Object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
-            using (UserInfoFrm uuif = new UserInfoFrm(ilLIB.AppFlags.UserGID))
+            using (UserInfoFrm uif = new UserInfoFrm(ilLIB.AppFlags.UserGID))
             {
-                uuif.ShowDialog();
+                uif.ShowDialog();
             }
         }
 
@@ -620,9 +620,9 @@ namespace evveLin
 
             List<string> ITEMNAMES = new List<string>(itemNames);
 
-            DevExpress.XtraBars.BarItem bi3d = is2d ? m_MainFrmOps.GetBarItem(BarMngrItem.Add2dTablesSpecs) : m_MainFrmOps.GetBarItem(BarMngrItem.AddRebarTableSpecs);
+            DevExpress.XtraBars.BarItem addItem = is2d ? m_MainFrmOps.GetBarItem(BarMngrItem.Add2dTablesSpecs) : m_MainFrmOps.GetBarItem(BarMngrItem.AddRebarTableSpecs);
 
-            if (bi3d == null)
+            if (addItem == null)
                 return;
 
             if (ITEMNAMES.Count > 0)
@@ -637,10 +637,10 @@ namespace evveLin
                 bi.ItemLinks[0].BeginGroup = true;
 
                 // The "add" item goes first, above the group. With no specs, it is the only entry.
-                bi.InsertItem(bi.ItemLinks[0], bi3d);
+                bi.InsertItem(bi.ItemLinks[0], addItem);
             }
             else
-                bi.AddItem(bi3d);
+                bi.AddItem(addItem);
         }
         public void bbiRebarTablesSpec(System.Object sender, EventArgs e)
         {

@@ -834,7 +834,7 @@ namespace evveLin
                     case ILVSLib.ApplicationNotificationCode.CloseApplication:
                         CloseMainFrm(true);
                         break;
-                    case ILVSLib.ApplicationNotificationCode.Notice_02Measurement_lib:
+                    case ILVSLib.ApplicationNotificationCode.MeasurementLibChanged:
                         ClearLibRelatedObjects();
                         break;
                 }

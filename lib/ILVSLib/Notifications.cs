@@ -22,7 +22,7 @@ namespace ILVSLib
     public enum ApplicationNotificationCode
     {
         GetMainForm, GetProject, CloseProjects, CloseProjectView, OpenProject, NewProject, ProjectDataModified,
-        UpdateButtons, CloseApplication, Notice_02Measurement_lib, DSpecSelected, LegalActionDone
+        UpdateButtons, CloseApplication, MeasurementLibChanged, DSpecSelected, LegalActionDone
     }
     public enum LibraryNotificationCode { RegLicChanged, RefreshCollections }
     public enum ProjectDomainNotificationCode { HandleNotification, CloseProjectStart, RefreshAll, NothingToDo }

@@ -196,5 +196,5 @@ namespace exnLib
     }
 
     /// <summary>The host program's message ids.</summary>
-    public enum ExnServiceMessages { SetFormCaption = 4, NewProjectButtonClick = 5, CloseExnClient = 7 }
+    public enum ExnServiceMessages { SetFormCaption = 4, ClientFormHandle = 5, CloseExnClient = 7 }
 }
