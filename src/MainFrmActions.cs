@@ -435,7 +435,7 @@ namespace evveLin
 
         public void bbiUserGroups(System.Object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
-            ExtensionOpResult res = ilLIB.ExtensionServicesCall(extCall.extServUserGroups, null);
+            ilLIB.ExtensionServicesCall(extCall.extServUserGroups, null);
 
             Notify.SetButtons(Guid.Empty);
         }
