@@ -18,7 +18,7 @@ namespace evveLin.Tests
     public class ServerTests : IDisposable
     {
         const string User = "evvelin_t", Pw = "pw-1", Trusted = "Data Source=localhost;Trusted_Connection=True;Initial catalog=";
-        static readonly Datastore Root = Datastores.CreateDatastore("Trusted_Connection=True", ConnectionType.SQLNative);
+        internal static readonly Datastore Root = Datastores.CreateDatastore("Trusted_Connection=True", ConnectionType.SQLNative);
         readonly List<string> m_Dbs = new List<string>();
 
         static readonly string[] Hosts = { "localhost", "127.0.0.1" };

@@ -46,8 +46,6 @@ namespace evveLin.Tests
             finally { LicenseController.Init(); }
         }
 
-
-
         static DatastoreSpec Server(string db)
         {
             return new DatastoreSpec { AppMode = ApplicationMode.Server, ServerName = "localhost", DBName = db, SQLServerAuthentication = Auth.Windows };
@@ -58,7 +56,7 @@ namespace evveLin.Tests
         public void MumSignInFallsBackToLocalThenServerListsSwitchStores()
         {
             DatastoreSpec srv = Server("QTOBoosterDB");
-            ILVSLib.Datastores.Datastores.CreateDatastore("Trusted_Connection=True", ILVSLib.Datastores.ConnectionType.SQLNative).ExecuteNonQuery("Drop Database If Exists QTOBoosterDB");
+            ServerTests.Root.ExecuteNonQuery("Drop Database If Exists QTOBoosterDB");
             new bririzoServerHost.bririzoServerProjectsHostServices(srv).InitializeProjectsDatabase(srv.CreateDatastore());
             try
             {
